@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DownLoadItself : MonoBehaviour {
+	void Start () {
+		DontDestroyOnLoad (this);
+	}
+}
