@@ -1,5 +1,3 @@
-using android.evvaza.sample;
-using android.evvaza.sample.Server;
 using DG.Tweening;
 using System;
 using System.Linq;

@@ -1,4 +1,3 @@
-using android.evvaza.sample;
 using DG.Tweening;
 using UnityEngine;
 
