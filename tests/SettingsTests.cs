@@ -14,7 +14,7 @@ public class SettingsTests
 		int nights = 0;
 		Messenger.AddListener("onNight", () => nights++);
 
-		GameObject go = Scene.Make("PanelSet", "content", "content/switch1", "content/switch2", "content/switch3", "content/switch4", "mask");
+		GameObject go = Scenes.Make("PanelSet", "content", "content/switch1", "content/switch2", "content/switch3", "content/switch4", "mask");
 		PanelSet panel = go.AddComponent<PanelSet>();
 		panel.content = go.Child("content");
 		panel.switch1 = go.Child("content/switch1");

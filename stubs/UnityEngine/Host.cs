@@ -19,6 +19,9 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> keysPressed = new HashSet<KeyCode>();
 
+		// The live objects of the scene.
+		public static IEnumerable<GameObject> Scene { get { return objects.Where(go => !go.destroyed).ToList(); } }
+
 		public static int Frame { get; private set; }
 		public static string DataPath, StreamingAssetsPath, ResourcesPath;
 		public static string LoadedLevel { get; private set; }
@@ -59,6 +62,14 @@ namespace UnityEngine
 			PlayerPrefs.Reload();
 			DG.Tweening.ShortcutExtensions.tweens.Clear();
 			Messenger.Cleanup();
+		}
+
+		// Makes an object built inactive into an asset (a prefab): out of the scene, active in its copies.
+		public static GameObject AsAsset(GameObject built)
+		{
+			foreach (Transform t in built.transform.Subtree()) objects.Remove(t.gameObject);
+			built.SetActiveSilently(true);
+			return built;
 		}
 
 		public static void RegisterScene(string name, Action build)
@@ -106,6 +117,7 @@ namespace UnityEngine
 				if (Alive(mb)) mb.Call("Start");
 			}
 			foreach (MonoBehaviour mb in live) if (Alive(mb)) mb.Call("Update");
+			foreach (MonoBehaviour mb in live) if (Alive(mb)) mb.Call("OnGUI");
 			foreach (MonoBehaviour mb in live)
 			{
 				foreach (MonoBehaviour.Routine r in mb.routines.ToList())
@@ -165,7 +177,7 @@ namespace UnityEngine
 		static bool Ready(MonoBehaviour.Routine r)
 		{
 			if (r.waitFor is WaitForSeconds) return time >= r.waitUntil;
-			if (r.waitFor is WWW www) return www.isDone;
+			if (r.waitFor is WWW www) return www.Wait();
 			return true;
 		}
 

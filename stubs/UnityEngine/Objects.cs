@@ -460,7 +460,7 @@ namespace UnityEngine
 
 		class RefEq : IEqualityComparer<Object>
 		{
-			public new bool Equals(Object a, Object b) { return ReferenceEquals(a, b); }
+			public bool Equals(Object a, Object b) { return ReferenceEquals(a, b); }
 			public int GetHashCode(Object o) { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o); }
 		}
 

@@ -266,10 +266,11 @@ namespace UnityEngine
 
 	public sealed class WaitForFixedUpdate { }
 
-	// Fetches the URL on a worker thread (http, https and file://); a coroutine that yields it waits until isDone.
+	// Fetches the URL on a worker thread (http, https and file://); a coroutine that yields it resumes in the
+	// next frame that finds it done, and the frame waits for it (up to 10 s) as if it had taken that long.
 	public sealed class WWW
 	{
-		volatile bool done;
+		readonly ManualResetEvent done = new ManualResetEvent(false);
 		byte[] data;
 		public string error { get; private set; }
 
@@ -285,11 +286,12 @@ namespace UnityEngine
 				{
 					error = e.Message;
 				}
-				done = true;
+				done.Set();
 			}) { IsBackground = true }.Start();
 		}
 
-		public bool isDone { get { return done; } }
+		public bool isDone { get { return done.WaitOne(0); } }
+		internal bool Wait() { return done.WaitOne(10000); }
 		public byte[] bytes { get { return data; } }
 		public string text { get { return data == null ? "" : Encoding.UTF8.GetString(data); } }
 

@@ -66,7 +66,7 @@ public class NativeAdExam : MonoBehaviour {
 			}
 		}
 		try{				
-			JsonNode_Object ja = (JsonNode_Object)MyJson.Parse(json);
+			JsonNode_Object ja = (JsonNode_Object)MyJson.MyJson.Parse(json);
 			if(ja.ContainsKey(adtype)){
 			   	IList<IJsonNode> item = ja[adtype].AsList();
 				if(saveJson.Equals(string.Empty)){

@@ -398,7 +398,7 @@ public class PanelTopic : MonoBehaviour, IWebViewCallback
 		clearList ();
 		string bufferJosn = "{\"data\":" + str + "}";
 
-		MyJson.JsonNode_Object jsonObj = MyJson.Parse (bufferJosn) as MyJson.JsonNode_Object;
+		MyJson.JsonNode_Object jsonObj = MyJson.MyJson.Parse (bufferJosn) as MyJson.JsonNode_Object;
 		IList<MyJson.IJsonNode> array = jsonObj["data"].AsList();
 		labelNum = array.Count;
 		//初始化每一个选项

@@ -397,7 +397,7 @@ public class PanelTopic2 : MonoBehaviour, IWebViewCallback
 		clearList ();
 		string bufferJosn = "{\"data\":" + str + "}";
 
-		MyJson.JsonNode_Object jsonObj = MyJson.Parse (bufferJosn) as MyJson.JsonNode_Object;
+		MyJson.JsonNode_Object jsonObj = MyJson.MyJson.Parse (bufferJosn) as MyJson.JsonNode_Object;
 		IList<MyJson.IJsonNode> array = jsonObj["data"].AsList();
 		labelNum = array.Count;
 		//初始化每一个选项

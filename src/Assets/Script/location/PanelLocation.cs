@@ -126,7 +126,7 @@ public class PanelLocation : MonoBehaviour {
 		UnityControl.getLocationCity ();
 
 		TextAsset ta = Resources.Load("location") as TextAsset;
-		MyJson.JsonNode_Object jo = MyJson.Parse (ta.text) as MyJson.JsonNode_Object;
+		MyJson.JsonNode_Object jo = MyJson.MyJson.Parse (ta.text) as MyJson.JsonNode_Object;
 
 		IList<MyJson.IJsonNode> city = jo ["city"].AsList();
 

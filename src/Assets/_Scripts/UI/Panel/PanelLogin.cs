@@ -304,7 +304,7 @@ public class PanelLogin : MonoBehaviour {
 		{
 			string json = MyTool.getJsonStringFromXml(www.text);
 			string jsonData = "{\"data\":"+json+"}";
-			JsonNode_Object dic = MyJson.Parse (jsonData) as JsonNode_Object;
+			JsonNode_Object dic = MyJson.MyJson.Parse (jsonData) as JsonNode_Object;
 			IList<IJsonNode> arr = dic ["data"].AsList () ;
 			for(int i=0;i<= arr.Count-1;i++){
 				GameObject tile =(GameObject) Instantiate(tileInstantiate);
