@@ -138,17 +138,29 @@ public class tk2dUIItem : MonoBehaviour
 	// A tap: press, then release over the item. Returns false when the touch did not reach it.
 	public bool Click()
 	{
+		if (!Press()) return false;
+		Release();
+		return true;
+	}
+
+	// A touch going down on the item (a drag then moves Input.mousePosition frame by frame before Release).
+	public bool Press()
+	{
 		if (!enabled || !tk2dUIManager.Reaches(gameObject)) return false;
 		if (OnDown != null) OnDown();
 		if (OnDownUIItem != null) OnDownUIItem(this);
 		Send(SendMessageOnDownMethodName);
+		return true;
+	}
+
+	public void Release()
+	{
 		if (OnRelease != null) OnRelease();
 		Send(SendMessageOnReleaseMethodName);
 		if (OnUpUIItem != null) OnUpUIItem(this);
 		Send(SendMessageOnUpMethodName);
 		if (OnClickUIItem != null) OnClickUIItem(this);
 		Send(SendMessageOnClickMethodName);
-		return true;
 	}
 
 	void Send(string method)

@@ -42,5 +42,5 @@ insert into web_note select i, kemu, lt, i % 3,
 	case when kemu = 1 then cast(i % 4 + 1 as text) else '' end,
 	case when kemu = 4 then '0' || (i % 7 + 1) else '' end,
 	i % 5 + 1,
-	case when i % 7 = 0 then '图片题,标志题' when i % 3 = 2 then '文字题,多选题' else '文字题' end
+	case when i % 7 = 0 then '图片,标志' when i % 3 = 2 then '文字,多选' else '文字' end
 from q;

@@ -31,4 +31,52 @@ public class DataBaseControl
 			return path;
 		}
 	}
+
+	private void execute(string sql)
+	{
+		DbAccess db = new DbAccess("URI=file:" + DBPath);
+		db.ExecuteScalar(sql);
+		db.CloseSqlConnection();
+	}
+
+	//做题记录 answer: r/w, op: add/update
+	public void updateDetailData(int id, int kemu, string answer, string op)
+	{
+		string table = "L" + UserData.getInstance().LicenseTypes + "_detail";
+		if (op.Equals("add"))
+		{
+			execute("insert into " + table + " values('" + id + "','" + kemu + "','" + answer + "')");
+		}
+		else
+		{
+			execute("update " + table + " set state='" + answer + "' where id='" + id + "' and kemu='" + kemu + "'");
+		}
+	}
+
+	//收藏 op: add/del
+	public void updateFavouriteData(int id, int kemu, int dtNum, string chapterNum, string tppeNum, string op)
+	{
+		updateList("_favourite", id, kemu, dtNum, chapterNum, tppeNum, op);
+	}
+
+	//错题 op: add/del
+	public void updateIncorrectData(int id, int kemu, int dtNum, string chapterNum, string tppeNum, string op)
+	{
+		updateList("_incorrect", id, kemu, dtNum, chapterNum, tppeNum, op);
+	}
+
+	//chapternum: 科目一是章节chapterid, 科目四是strtppe
+	private void updateList(string list, int id, int kemu, int dtNum, string chapterNum, string tppeNum, string op)
+	{
+		string table = "L" + UserData.getInstance().LicenseTypes + list;
+		if (op.Equals("add"))
+		{
+			string chapter = kemu == 1 ? chapterNum : tppeNum;
+			execute("insert into " + table + " values('" + id + "','" + kemu + "','" + dtNum + "','" + chapter + "','" + tppeNum + "')");
+		}
+		else
+		{
+			execute("delete from " + table + " where id='" + id + "' and kemu='" + kemu + "'");
+		}
+	}
 }
