@@ -8,7 +8,12 @@ public static class Scenes
 	// An object with named children, each given by its path below it ("content/b1/city").
 	public static GameObject Make(string name, params string[] paths)
 	{
-		GameObject root = new GameObject(name);
+		return Grow(new GameObject(name), paths);
+	}
+
+	// Adds the children on the paths below the object, those that are not there yet.
+	public static GameObject Grow(GameObject root, params string[] paths)
+	{
 		foreach (string path in paths)
 		{
 			Transform parent = root.transform;
