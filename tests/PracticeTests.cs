@@ -227,4 +227,257 @@ public class PracticeTests
 		Assert.Same(exam.gameObject, keyMonitor.getInstance().CurrentReceiver);
 		Scene.NoErrors();
 	}
+
+	static GameObject Find(string name)
+	{
+		return GameObject.Find(name + "(Clone)");
+	}
+
+	static void Back()
+	{
+		for (int i = 0; i < 100 && Scene.Locked; i++) Host.Step();
+		Host.PressKey(KeyCode.Escape);
+		Host.Run(1f);
+	}
+
+	[Fact]
+	public void FavouritesAreAddedRemovedPractisedAndCleared()
+	{
+		Open();
+		PanelExam exam = Practise(1, "b5");
+		exam.SendMessage("onFavourite");
+		Assert.Equal("本题收藏成功", Text(Find("toast"), "t"));
+		Assert.Equal("exam_fav_selected", exam.buttonFavourite.GetComponent<tk2dSprite>().CurrentSprite.name);
+		exam.SendMessage("onFavourite");
+		Assert.Equal("取消收藏成功", Text(Find("toast"), "t"));
+		Assert.Empty(Exchange.K1_favourite);
+		exam.SendMessage("onFavourite");
+		SwipeLeft(exam);
+		exam.SendMessage("onFavourite");
+		Assert.Equal(new[] { 1, 2 }, Exchange.K1_favourite);
+		Back();
+
+		Tap(main.page[1].transform.Find("frame9/b9").gameObject);
+		GameObject fav = Find("PanelFav");
+		Assert.Equal("2", Text(fav, "all/num"));
+		Assert.Equal("0", Text(fav, "Chapter1/num"));
+		Assert.Equal("1", Text(fav, "Chapter2/num"));
+		Assert.Equal("1", Text(fav, "Chapter3/num"));
+		Assert.False(fav.transform.Find("Chapter0").gameObject.activeSelf);
+		Tap(fav.transform.Find("Chapter3").gameObject);
+		exam = Find("PanelExam").GetComponent<PanelExam>();
+		Assert.Equal("1/1", Text(exam.buttonNum, "t"));
+		Assert.StartsWith("第2题", Text(exam.scrollHMiddle, "content/question"));
+		Back();
+		Tap(fav.transform.Find("all").gameObject);
+		exam = Find("PanelExam").GetComponent<PanelExam>();
+		Assert.Equal("1/2", Text(exam.buttonNum, "t"));
+		Assert.False(fav.activeSelf);
+		exam.SendMessage("onRemove");
+		Host.Run(1f);
+		Assert.Equal("取消收藏成功", Text(Find("toast"), "t"));
+		Assert.Equal(new[] { 2 }, Exchange.K1_favourite);
+		Assert.Equal("1/1", Text(exam.buttonNum, "t"));
+		Back();
+		Assert.True(fav.activeSelf);
+		Assert.Equal("1", Text(fav, "all/num"));
+		Assert.Equal("0", Text(fav, "Chapter2/num"));
+
+		fav.SendMessage("onClear");
+		Host.Run(1f);
+		Assert.True(fav.transform.Find("panelClear").gameObject.activeSelf);
+		fav.SendMessage("onClearYes");
+		Host.Run(1f);
+		Assert.Equal("0", Text(fav, "all/num"));
+		Assert.Empty(Exchange.K1_favourite);
+		LoadData.Load(1);
+		Assert.Empty(Exchange.K1_favourite);
+		Scene.NoErrors();
+	}
+
+	[Fact]
+	public void WrongAnswerBookCountsPractisesRemovesAutoRemovesAndClears()
+	{
+		Open();
+		PanelExam exam = Practise(1, "b5");
+		Answer(exam, "B");
+		SwipeLeft(exam);
+		Answer(exam, "A", "B", "submit");
+		Back();
+		Assert.Equal(new[] { 1, 2 }, Exchange.K1_incorrect);
+
+		Tap(main.page[1].transform.Find("frame8/b8").gameObject);
+		GameObject book = Find("PanelIncorrect");
+		Assert.Equal("2", Text(book, "all/num"));
+		Assert.Equal("1", Text(book, "Chapter3/num"));
+		Assert.Equal("1", Sprite(book, "switch/auto"));
+		book.SendMessage("onAuto");
+		Assert.True(Exchange.isAutoRemoveIncorrect);
+		Tap(book.transform.Find("all").gameObject);
+		exam = Find("PanelExam").GetComponent<PanelExam>();
+		Assert.Equal("1/2", Text(exam.buttonNum, "t"));
+		Assert.Equal("listWrong", Sprite(Sheet.transform.Find("bg/content").GetChild(1).gameObject, "circle"));
+		exam.SendMessage("onRemove");
+		Host.Run(1f);
+		Assert.Equal("移除错题成功", Text(Find("toast"), "t"));
+		Assert.Equal(new[] { 2 }, Exchange.K1_incorrect);
+		Back();
+		Assert.Equal("1", Text(book, "all/num"));
+		Back();
+
+		exam = Practise(1, "b5");
+		Assert.Equal("2/100", Text(exam.buttonNum, "t"));
+		Answer(exam, "A", "C", "submit");
+		Assert.Empty(Exchange.K1_incorrect);
+		Answer(exam, "A");
+		Back();
+		Tap(main.page[1].transform.Find("frame8/b8").gameObject);
+		book = Find("PanelIncorrect");
+		Assert.Equal("1", Text(book, "all/num"));
+		book.SendMessage("onClear");
+		Host.Run(1f);
+		book.SendMessage("onClearYes");
+		Host.Run(1f);
+		Assert.Equal("0", Text(book, "all/num"));
+		LoadData.Load(1);
+		Assert.Empty(Exchange.K1_incorrect);
+		Scene.NoErrors();
+	}
+
+	[Fact]
+	public void SpecialPractiseShowsCategoriesAndChaptersAndResumesPerCategory()
+	{
+		Open();
+		Tap(main.page[1].transform.Find("frame2/b2").gameObject);
+		GameObject special = Find("PanelSpecial");
+		Assert.Equal("标志题[14]", Text(special, "panelType/1/t"));
+		Assert.Equal("文字题[86]", Text(special, "panelType/3/t"));
+		Assert.Equal("多选题[28]", Text(special, "panelType/4/t"));
+		Assert.Equal("25题", Text(special, "panelChapter/Chapter3/num"));
+
+		Tap(special.transform.Find("panelType/1").gameObject);
+		PanelExam exam = Find("PanelExam").GetComponent<PanelExam>();
+		Assert.Equal("1/14", Text(exam.buttonNum, "t"));
+		Assert.StartsWith("第7题", Text(exam.scrollHMiddle, "content/question"));
+		SwipeLeft(exam);
+		Back();
+		Tap(special.transform.Find("panelType/4").gameObject);
+		exam = Find("PanelExam").GetComponent<PanelExam>();
+		Assert.Equal("1/28", Text(exam.buttonNum, "t"));
+		Back();
+		Tap(special.transform.Find("panelType/1").gameObject);
+		exam = Find("PanelExam").GetComponent<PanelExam>();
+		Assert.Equal("2/14", Text(exam.buttonNum, "t"));
+		Assert.StartsWith("第14题", Text(exam.scrollHMiddle, "content/question"));
+		Back();
+
+		Tap(special.transform.Find("panelType/0").gameObject);
+		Tap(special.transform.Find("panelChapter/Chapter3").gameObject);
+		exam = Find("PanelExam").GetComponent<PanelExam>();
+		Assert.Equal("1/25", Text(exam.buttonNum, "t"));
+		Assert.StartsWith("第2题", Text(exam.scrollHMiddle, "content/question"));
+		Scene.NoErrors();
+	}
+
+	[Fact]
+	public void PracticeStatisticsCountTheAnswersFillThePieAndShare()
+	{
+		Open();
+		PanelExam exam = Practise(1, "b5");
+		Answer(exam, "A");
+		Answer(exam, "A", "B", "submit");
+		Back();
+		Tap(main.page[1].transform.Find("frame7/b7").gameObject);
+		PanelPractice stats = Find("PanelPractice").GetComponent<PanelPractice>();
+		Assert.Equal("1", stats.rightText.text);
+		Assert.Equal("1", stats.wrongText.text);
+		Assert.Equal("98", stats.noneText.text);
+		Assert.Equal("1.00%", stats.rightTextPer.text);
+		Assert.Equal("98.00%", stats.noneTextPer.text);
+		Assert.Equal(new[] { 3.6f, 3.6f, 352.8f }, stats.pie.mData.Select(a => (float)System.Math.Round(a, 1)));
+		stats.SendMessage("onShare");
+		Assert.Contains("currentActivity.SendShare(All, 我正在使用【考拉驾考】练习科目一，已经完成2.00%的题库，一起来练习吧！, 我正在使用考拉驾考, "
+			+ Exchange.AppDownloadHttp + ")", Host.AndroidCalls);
+		Scene.NoErrors();
+	}
+
+	[Fact]
+	public void TappingAPictureZoomsItAndATapWithoutMovingClosesIt()
+	{
+		Open();
+		UserData.getInstance().SetValueSingle(7, 1, UserData.Type.ShunXu);
+		PanelExam exam = Practise(1, "b5");
+		GameObject pic = exam.scrollHMiddle.transform.Find("content/pic").gameObject;
+		Assert.Equal(320, pic.GetComponent<SpriteRenderer>().sprite.texture.width);
+		Tap(pic);
+		GameObject zoom = Find("TouchScale");
+		Assert.Same(zoom, keyMonitor.getInstance().CurrentReceiver);
+		Assert.Equal(101, pic.GetComponent<SpriteRenderer>().sortingOrder);
+		Assert.Equal("pop", pic.GetComponent<SpriteRenderer>().sortingLayerName);
+		Input.SetTouches(new Touch { phase = TouchPhase.Began });
+		Host.Step();
+		Input.SetTouches(new Touch { phase = TouchPhase.Ended });
+		Host.Step();
+		Input.SetTouches();
+		Host.Step();
+		Assert.True(zoom == null);
+		Assert.Equal(0, pic.GetComponent<SpriteRenderer>().sortingOrder);
+		Assert.Same(exam.gameObject, keyMonitor.getInstance().CurrentReceiver);
+		Scene.NoErrors();
+	}
+
+	[Fact]
+	public void NightModeTurnsTheQuestionPagesAndAnswerSheetToNightAndBack()
+	{
+		Open();
+		PanelExam exam = Practise(1, "b5");
+		Answer(exam, "B");
+		GameObject page = exam.scrollHMiddle;
+		exam.SendMessage("onSet");
+		Host.Run(1f);
+		GameObject settings = Find("PanelSet");
+		settings.SendMessage("onButton4");
+		Assert.True(Exchange.isNight);
+		Assert.Equal("exam_wrong_night", Sprite(page, "content/B/circle"));
+		Assert.Equal("exam_circle_night", Sprite(page, "content/C/circle"));
+		Assert.Equal("type_night", Sprite(page, "content/question/type"));
+		Assert.True(page.transform.Find("content/question").GetComponent<tk2dTextMesh>().color == StaticValues.nightColorWord);
+		Assert.True(exam.mask.GetComponent<tk2dSlicedSprite>().color == StaticValues.nightColorBG);
+		Assert.Equal("listWrong_night", Sprite(Sheet.transform.Find("bg/content").GetChild(0).gameObject, "circle"));
+		Assert.Contains("currentActivity.SetBannerMask(True)", Host.AndroidCalls);
+
+		settings.SendMessage("onButton4");
+		Assert.False(Exchange.isNight);
+		Assert.Equal("exam_wrong", Sprite(page, "content/B/circle"));
+		Assert.Equal("type", Sprite(page, "content/question/type"));
+		Assert.True(page.transform.Find("content/question").GetComponent<tk2dTextMesh>().color == StaticValues.dayColorWord);
+		Assert.Equal("listWrong", Sprite(Sheet.transform.Find("bg/content").GetChild(0).gameObject, "circle"));
+		Back();
+		Assert.True(settings == null);
+		Assert.Same(exam.gameObject, keyMonitor.getInstance().CurrentReceiver);
+		Scene.NoErrors();
+	}
+
+	[Fact]
+	public void AdsPushedForExamShowAmongTheQuestionsAndReportShowAndClick()
+	{
+		Open();
+		PanelExam exam = Practise(1, "b5");
+		string image = System.IO.Path.Combine(Host.DataPath, "exam.png");
+		System.IO.File.Copy(System.IO.Path.Combine(Host.ResourcesPath, "image/sign.bytes"), image);
+		GameObject.Find("ADControlInterface").SendMessage("onNativeAdChange_exam", "{\"exam\":[{\"imageUrl\":\"file://" + image
+			+ "\",\"iconUrl\":\"\",\"logo_leftUrl\":\"\",\"logo_rightUrl\":\"\",\"title\":\"考拉驾校夏季班\"}]}");
+		SwipeLeft(exam);
+		SwipeLeft(exam);
+		GameObject ahead = exam.scrollHRight;
+		Assert.True(ahead.transform.Find("content/native").gameObject.activeSelf);
+		Assert.Equal("考拉驾校夏季班", Text(ahead, "content/native/title"));
+		Assert.DoesNotContain("currentActivity.showNativeAdReport(exam, 0)", Host.AndroidCalls);
+		SwipeLeft(exam);
+		Assert.Same(ahead, exam.scrollHMiddle);
+		Assert.Contains("currentActivity.showNativeAdReport(exam, 0)", Host.AndroidCalls);
+		Tap(ahead.transform.Find("content/native/image").gameObject);
+		Assert.Contains("currentActivity.clickNativeAdReport(exam, 0)", Host.AndroidCalls);
+		Scene.NoErrors();
+	}
 }
