@@ -1,5 +1,5 @@
 // The start: plays the part of the Unity player. It sets the host up (screen 640x960, a fresh data folder for
-// the run), loads the first scene, runs the frame clock, delivers the taps named on the command line (each the
+// the run, the school service's stand-in and the base address that points at it), loads the first scene, runs the frame clock, delivers the taps named on the command line (each the
 // name of a button's method, sent to the screen that has the keys, as a tap on a wired button does), and prints
 // the log, the Android-side calls and the texts on screen.
 using System;
@@ -12,7 +12,9 @@ static class Program
 	{
 		Host.Echo = true;
 		Host.Reset();
-		Console.WriteLine("data folder: " + Host.DataPath);
+		SchoolService school = new SchoolService();
+		Exchange.WebServiceHttpHead = school.BaseAddress;
+		Console.WriteLine("data folder: " + Host.DataPath + ", school service: " + school.BaseAddress);
 		Scenes.Register();
 		Host.RegisterScene("pageMain", () => Console.WriteLine("level pageMain requested; bank loaded: 科目一 "
 			+ Exchange.DT1.Rows.Count + " questions, 科目四 " + Exchange.DT4.Rows.Count + " questions"));
@@ -36,6 +38,7 @@ static class Program
 		Console.WriteLine("Android-side calls:");
 		foreach (string call in Host.AndroidCalls) Console.WriteLine("  " + call);
 		Console.WriteLine("errors: " + Host.Errors.Count);
+		school.Dispose();
 		return Host.Errors.Count == 0 ? 0 : 1;
 	}
 

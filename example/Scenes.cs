@@ -97,6 +97,12 @@ public static class Scenes
 
 	public static void Select()
 	{
+		SelectScreen().SetActive(true);
+	}
+
+	// PageSelect, built inactive: the start screen of "select", or with isReSelect the prefab the role menu opens.
+	public static GameObject SelectScreen()
+	{
 		GameObject go = Make("PageSelect", "contentUp/text", "contentUp/city", "contentUp/location", "contentUp/b1/select", "contentUp/b2/select",
 			"contentUp/b3/select", "contentDown/blue/button", "contentDown/line/line", "bg", "small/t1", "small/t2", "small/t3", "small/t4");
 		go.SetActive(false);
@@ -132,7 +138,7 @@ public static class Scenes
 		ps.b3 = buttons[2];
 		ps.native = NativeCard(go.transform);
 		ps.panelLocationInstantiate = PanelLocationPrefab();
-		go.SetActive(true);
+		return go;
 	}
 
 	// The native ad card: a background, the image with its collider, the title, the two logos and a timer.

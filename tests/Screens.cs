@@ -160,41 +160,202 @@ static class Screens
 		return go;
 	}
 
-	// The question screen with its three pages, the page view that swipes them, the toast and the settings panel.
-	public static GameObject PanelExamPrefab()
+	// The parts of every question screen (PanelExam, PanelReview, PanelSimWrong, PanelSimulation): three question
+	// pages that a page view swipes, the favourite and number buttons, the banner, the mask, the video player, the
+	// settings panel and the toast; PanelExam's pages show the ads of its NativeAdExam.
+	static GameObject QuestionScreen<T>(params string[] paths) where T : MonoBehaviour
 	{
-		GameObject go = Inactive("PanelExam", "banner", "mask", "buttonFavourite", "buttonNum/t", "native", "video", "scrollW/content");
-		PanelExam panel = go.AddComponent<PanelExam>();
+		GameObject go = Inactive(typeof(T).Name, new[] { "banner", "mask", "buttonFavourite", "buttonNum/t", "video", "scrollW/content" }.Concat(paths).ToArray());
+		T panel = go.AddComponent<T>();
 		go.AddComponent<tk2dSlicedSprite>();
-		panel.banner = go.Child("banner");
-		panel.banner.transform.localPosition = new Vector3(0, 4.8f, 0);
-		panel.banner.AddComponent<tk2dSlicedSprite>();
-		panel.mask = go.Child("mask");
-		panel.mask.AddComponent<tk2dSlicedSprite>();
-		panel.buttonFavourite = go.Child("buttonFavourite");
-		panel.buttonFavourite.AddComponent<tk2dSprite>();
-		panel.buttonNum = go.Child("buttonNum");
+		go.Child("banner").transform.localPosition = new Vector3(0, 4.8f, 0);
+		foreach (string part in new[] { "banner", "mask", "buttonFavourite", "buttonNum", "video", "scrollW" }) Set(panel, part, go.Child(part));
+		Add<tk2dSlicedSprite>(go, "banner");
+		Add<tk2dSlicedSprite>(go, "mask");
+		Add<tk2dSprite>(go, "buttonFavourite");
 		Add<tk2dTextMesh>(go, "buttonNum/t");
-		panel.native = go.Child("native");
-		NativeAdExam ads = panel.native.AddComponent<NativeAdExam>();
-		ads.width = 600;
-		ads.logoLeftWidth = ads.logoRightWidth = 60;
-		panel.video = go.Child("video");
-		panel.video.AddComponent<MediaPlayerCtrl>();
-		panel.scrollW = go.Child("scrollW");
-		PageView view = panel.scrollW.AddComponent<PageView>();
+		Add<MediaPlayerCtrl>(go, "video");
+		NativeAdExam ads = null;
+		if (panel is PanelExam exam)
+		{
+			exam.native = Scenes.Grow(go, "native").Child("native");
+			ads = exam.native.AddComponent<NativeAdExam>();
+			ads.width = 600;
+			ads.logoLeftWidth = ads.logoRightWidth = 60;
+		}
+		PageView view = Add<PageView>(go, "scrollW");
 		view.content = go.Child("scrollW/content");
-		view.backgroundUIItem = panel.scrollW.AddComponent<tk2dUIItem>();
+		view.backgroundUIItem = Add<tk2dUIItem>(go, "scrollW");
 		GameObject touchScale = Inactive("TouchScale");
 		touchScale.AddComponent<TouchScale>();
 		touchScale = Prefab(touchScale);
-		panel.scrollHLeft = ExamPage("left", view.content.transform, ads, touchScale);
-		panel.scrollHMiddle = ExamPage("middle", view.content.transform, ads, touchScale);
-		panel.scrollHRight = ExamPage("right", view.content.transform, ads, touchScale);
-		panel.panelSetInstantiate = PanelSetPrefab();
+		foreach (string page in new[] { "Left", "Middle", "Right" })
+			Set(panel, "scrollH" + page, ExamPage(page.ToLower(), view.content.transform, ads, touchScale));
+		Set(panel, "panelSetInstantiate", PanelSetPrefab());
 		GameObject toast = Inactive("toast", "t");
 		Add<tk2dTextMesh>(toast, "t");
-		panel.panelFavInstantiate = Prefab(toast);
+		Set(panel, "panelFavInstantiate", Prefab(toast));
+		return go;
+	}
+
+	public static GameObject PanelExamPrefab()
+	{
+		return Prefab(QuestionScreen<PanelExam>());
+	}
+
+	// The mock exam: the question screen with the timer, the counters, the pause, submit, auto-submit and quit
+	// dialogs and the result page; the dialog and result buttons send onButtonDown/Up/Click.
+	public static GameObject PanelSimulationPrefab(GameObject login)
+	{
+		string[] dialogs = { "panelCommit/bg/buttonCommit", "panelCommit/bg/buttonCancel", "panelCommitAuto/bg/buttonFail", "panelAbandon/bg/buttonQuit",
+			"panelAbandon/bg/buttonContinute", "panelFinish/Down/buttonShareLeft", "panelFinish/Down/buttonShareMiddle", "panelFinish/Down/buttonUpload",
+			"panelFinish/Down/buttonWrong", "panelFinish/Down/buttonRetry" };
+		string[] texts = { "timerText:timer", "rightText:panelDown/right", "wrongText:panelDown/wrong", "commitText:panelCommit/bg/text",
+			"commitAutoText:panelCommitAuto/bg/text", "abandonText:panelAbandon/bg/text", "score:panelFinish/score", "useTime:panelFinish/useTime",
+			"schoolName:panelFinish/schoolName" };
+		GameObject go = QuestionScreen<PanelSimulation>(dialogs.Concat(texts.Select(t => t.Split(':')[1])).Concat(new[] { "panelDown/bg", "panelPause",
+			"maskPause", "panelCommit/mask", "panelCommitAuto/mask", "panelAbandon/mask", "panelFinish/role", "panelFinish/an", "panelFinish/Down/buttonUpload/t",
+			"progress" }).ToArray());
+		PanelSimulation sim = go.GetComponent<PanelSimulation>();
+		foreach (string t in texts) Set(sim, t.Split(':')[0], Add<tk2dTextMesh>(go, t.Split(':')[1]));
+		foreach (string d in dialogs)
+		{
+			Add<tk2dSlicedSprite>(go, d);
+			Button(go, d, "onButtonDown", "onButtonUp", "onButtonClick");
+			string field = d.Substring(d.LastIndexOf('/') + 1);
+			if (typeof(PanelSimulation).GetField(field) != null) Set(sim, field, go.Child(d));
+		}
+		Add<tk2dTextMesh>(go, "panelFinish/Down/buttonUpload/t");
+		foreach (string p in new[] { "panelDown", "panelPause", "panelCommit", "panelCommitAuto", "panelAbandon", "panelFinish", "progress" })
+			Set(sim, p, go.Child(p));
+		sim.panelCommitBG = go.Child("panelCommit/bg");
+		sim.panelCommitAutoBG = go.Child("panelCommitAuto/bg");
+		sim.panelAbandonBG = go.Child("panelAbandon/bg");
+		Add<tk2dSlicedSprite>(go, "panelDown/bg");
+		sim.maskPause = Add<tk2dSlicedSprite>(go, "maskPause");
+		sim.maskCommit = Add<tk2dSlicedSprite>(go, "panelCommit/mask");
+		sim.maskCommitAuto = Add<tk2dSlicedSprite>(go, "panelCommitAuto/mask");
+		sim.maskAbandon = Add<tk2dSlicedSprite>(go, "panelAbandon/mask");
+		sim.role = Add<tk2dSprite>(go, "panelFinish/role");
+		sim.an = Add<tk2dSpriteAnimator>(go, "panelFinish/an");
+		foreach (string hidden in new[] { "maskPause", "panelCommit", "panelCommitAuto", "panelAbandon", "panelFinish", "progress" }) go.Child(hidden).SetActive(false);
+		sim.to = new Color(0, 0, 0, 0.5f);
+		sim.panelLoginInstantiate = login;
+		GameObject wrong = QuestionScreen<PanelSimWrong>();
+		sim.panelSimWrongInstantiate = Prefab(wrong);
+		return Prefab(go);
+	}
+
+	// The mock-exam home: the subject, licence and student lines, the rules dialog with its sure button.
+	public static GameObject PanelSimulationHomePrefab(GameObject login, GameObject simulation)
+	{
+		GameObject go = Inactive("PanelSimulationHome", "buttonRole", "buttonStart", "schoolName", "kemu", "type", "info", "panelHint/mask", "panelHint/hint/text",
+			"panelHint/hint/buttonSure");
+		PanelSimulationHome home = go.AddComponent<PanelSimulationHome>();
+		home.buttonRole = go.Child("buttonRole");
+		home.buttonRole.AddComponent<tk2dSprite>();
+		home.buttonStart = go.Child("buttonStart");
+		home.buttonStart.AddComponent<tk2dSlicedSprite>();
+		home.buttonSure = go.Child("panelHint/hint/buttonSure");
+		home.buttonSure.AddComponent<tk2dSlicedSprite>();
+		Button(go, "panelHint/hint/buttonSure", "onButtonSureDown", "onButtonSureUp", "onButtonSureClick");
+		home.panelHint = go.Child("panelHint");
+		home.panelHint.SetActive(false);
+		home.hint = go.Child("panelHint/hint");
+		home.mask = Add<tk2dSlicedSprite>(go, "panelHint/mask");
+		home.schoolNameText = Add<tk2dTextMesh>(go, "schoolName");
+		home.kemuText = Add<tk2dTextMesh>(go, "kemu");
+		home.type = Add<tk2dTextMesh>(go, "type");
+		home.info = Add<tk2dTextMesh>(go, "info");
+		home.hintText = Add<tk2dTextMesh>(go, "panelHint/hint/text");
+		home.panelLoginInstantiate = login;
+		home.PanelSimulationInstantiate = simulation;
+		home.to = new Color(0, 0, 0, 0.5f);
+		return Prefab(go);
+	}
+
+	// The exam records: a scroll of record tiles, the "no records" line and the clear dialog; a tile opens PanelReview.
+	public static GameObject PanelResultPrefab(GameObject home)
+	{
+		GameObject go = Inactive("PanelResult", "none", "panelScroll/content", "panelClear/mask", "panelClear/hint", "pTop");
+		PanelResult result = go.AddComponent<PanelResult>();
+		result.none = go.Child("none");
+		result.panelScroll = go.Child("panelScroll");
+		result.panelScroll.AddComponent<tk2dUIScrollableArea>().contentContainer = go.Child("panelScroll/content");
+		result.panelClear = go.Child("panelClear");
+		result.panelClear.SetActive(false);
+		result.maskClear = Add<tk2dSlicedSprite>(go, "panelClear/mask");
+		result.hint = go.Child("panelClear/hint");
+		result.pTop = go.Child("pTop");
+		result.colorRight = StaticValues.dayRightColor;
+		result.colorWrong = StaticValues.dayWrongColor;
+		GameObject tile = Inactive("record", "score", "useTime", "examTime", "title");
+		tile.AddComponent<tk2dUIItem>();
+		tile.AddComponent<tk2dSlicedSprite>();
+		foreach (string t in new[] { "score", "useTime", "examTime", "title" }) Add<tk2dTextMesh>(tile, t);
+		result.tileInstantiate = Prefab(tile);
+		GameObject review = QuestionScreen<PanelReview>();
+		review.GetComponent<PanelReview>().panelSimulationHomeInstantiate = home;
+		result.panelReviewInstantiate = Prefab(review);
+		return Prefab(go);
+	}
+
+	// The login panel: the ID page and the school list that the school service fills.
+	public static GameObject PanelLoginPrefab()
+	{
+		GameObject go = Inactive("PanelLogin", "panelID/id", "panelID/school", "panelID/buttonLogin/t", "panelSchool/content", "panelSchool/search",
+			"pTop", "buttonReflesh", "title", "progress");
+		PanelLogin login = go.AddComponent<PanelLogin>();
+		login.panelID = go.Child("panelID");
+		login.panelSchool = go.Child("panelSchool");
+		login.panelSchool.AddComponent<tk2dUIScrollableArea>().contentContainer = go.Child("panelSchool/content");
+		login.pTop = go.Child("pTop");
+		login.buttonReflesh = go.Child("buttonReflesh");
+		login.buttonLogin = go.Child("panelID/buttonLogin");
+		Add<tk2dTextMesh>(go, "panelID/buttonLogin/t").text = "登录";
+		login.title = go.Child("title");
+		login.title.AddComponent<tk2dSprite>();
+		login.idText = Add<tk2dTextMesh>(go, "panelID/id");
+		login.selectSchool = Add<tk2dTextMesh>(go, "panelID/school");
+		login.searchText = Add<tk2dTextMesh>(go, "panelSchool/search");
+		login.progress = go.Child("progress");
+		GameObject tile = Inactive("school", "t");
+		tile.AddComponent<tk2dUIItem>();
+		tile.AddComponent<tk2dSlicedSprite>();
+		Add<tk2dTextMesh>(tile, "t");
+		login.tileInstantiate = Prefab(tile);
+		return Prefab(go);
+	}
+
+	// The role menu: the header line1, the lines line2..line7 (tk2dButtons), the day/night line8 and the back button.
+	public static GameObject PanelRolePrefab(GameObject login)
+	{
+		GameObject go = Inactive("PanelRole", "mask", "buttonBack", "moveContent/line1/role", "moveContent/line1/t1", "moveContent/line1/t2",
+			"moveContent/line2/type", "moveContent/line3", "moveContent/line4/t", "moveContent/line5", "moveContent/line6", "moveContent/line7",
+			"moveContent/line8/buttonLight", "moveContent/line8/role");
+		PanelRole role = go.AddComponent<PanelRole>();
+		go.AddComponent<BoxCollider>().size = new Vector3(6.4f, 9.6f, 1);
+		role.mask = Add<tk2dSlicedSprite>(go, "mask");
+		role.buttonBack = go.Child("buttonBack");
+		role.buttonBack.AddComponent<tk2dButton>();
+		role.moveContent = go.Child("moveContent");
+		role.lines = Enumerable.Range(1, 7).Select(i => go.Child("moveContent/line" + i)).ToArray();
+		foreach (GameObject line in role.lines)
+		{
+			line.AddComponent<tk2dButton>();
+			line.AddComponent<tk2dSlicedSprite>();
+			line.transform.localPosition = new Vector3(0, 0, -1);
+		}
+		Add<tk2dSprite>(go, "moveContent/line1/role");
+		foreach (string t in new[] { "line1/t1", "line1/t2", "line2/type", "line4/t", "line8/buttonLight" }) Add<tk2dTextMesh>(go, "moveContent/" + t);
+		Add<tk2dSprite>(go, "moveContent/line8/role");
+		role.line8 = go.Child("moveContent/line8");
+		Scenes.Wire(go, "moveContent/line8/buttonLight", "onButtonLight");
+		role.panelLoginInstantiate = login;
+		GameObject select = Scenes.SelectScreen();
+		select.GetComponent<PageSelect>().isReSelect = true;
+		role.panelSelectInstantiate = Prefab(select);
+		role.to = new Color(0, 0, 0, 0.5f);
 		return Prefab(go);
 	}
 
@@ -287,7 +448,7 @@ static class Screens
 
 	// A practice page of the main screen (PageMain2 for 科目一, PageMain5 for 科目四) with its buttons b1..b10 and
 	// the panels they open.
-	static GameObject PracticePage<T>(string name, GameObject p2, GameObject p3, GameObject panelList, GameObject panelExam) where T : MonoBehaviour
+	static GameObject PracticePage<T>(string name, GameObject p2, GameObject p3, GameObject panelList, GameObject panelExam, GameObject login) where T : MonoBehaviour
 	{
 		GameObject go = Scenes.Make(name);
 		go.SetActive(false);
@@ -307,6 +468,9 @@ static class Screens
 		Set(page, "panelList", panelList);
 		Set(page, "panelExamInstantiate", panelExam);
 		Set(page, "panelPracticeInstantiate", PanelPracticePrefab(panelExam));
+		GameObject home = PanelSimulationHomePrefab(login, PanelSimulationPrefab(login));
+		Set(page, "panelSimulationHomeInstantiate", home);
+		Set(page, "panelResultInstantiate", PanelResultPrefab(home));
 		foreach (int l in new[] { 1, 2, 3 })
 		{
 			Set(page, "panelFavInstantiateL" + l, ChaptersPrefab<PanelFav>(panelExam));
@@ -360,11 +524,13 @@ static class Screens
 			Scenes.Wire(Scenes.Grow(go, "share/" + share), "share/" + share, "onShare");
 		GameObject panelList = PanelList();
 		GameObject panelExam = PanelExamPrefab();
+		GameObject login = PanelLoginPrefab();
+		main.panelRoleInstantiate = PanelRolePrefab(login);
 		main.page = new GameObject[6];
 		for (int i = 0; i < 6; i++)
 		{
-			if (i == 1) main.page[i] = PracticePage<PageMain2>("page2", main.p2, main.p3, panelList, panelExam);
-			else if (i == 4) main.page[i] = PracticePage<PageMain5>("page5", main.p2, main.p3, panelList, panelExam);
+			if (i == 1) main.page[i] = PracticePage<PageMain2>("page2", main.p2, main.p3, panelList, panelExam, login);
+			else if (i == 4) main.page[i] = PracticePage<PageMain5>("page5", main.p2, main.p3, panelList, panelExam, login);
 			else main.page[i] = Scenes.Make("page" + (i + 1));
 			if (i != 1 && i != 4) main.page[i].AddComponent<PageReceiver>();
 			main.page[i].transform.parent = main.contentUp.transform;

@@ -65,6 +65,24 @@ public class DataBaseControl
 		updateList("_incorrect", id, kemu, dtNum, chapterNum, tppeNum, op);
 	}
 
+	//模拟考试成绩 answerLog: 题号:答题情况|..., 回看从第1题开始
+	public void updateExamResult(string licenseType, string kemu, string score, string useTime, string finishTime, string answerLog)
+	{
+		execute("insert into exam_result(licenseType,kemu,score,usetime,examtime,detail,start) values('" + licenseType + "','" + kemu + "','"
+			+ score + "','" + useTime + "','" + finishTime + "','" + answerLog + "','1')");
+	}
+
+	//回看的位置
+	public void updateExamResultIndex(int examId, int index)
+	{
+		execute("update exam_result set start='" + index + "' where id=" + examId);
+	}
+
+	public void deletelExamResult(string licenseType, string kemu)
+	{
+		execute("delete from exam_result where licenseType='" + licenseType + "' and kemu='" + kemu + "'");
+	}
+
 	//chapternum: 科目一是章节chapterid, 科目四是strtppe
 	private void updateList(string list, int id, int kemu, int dtNum, string chapterNum, string tppeNum, string op)
 	{

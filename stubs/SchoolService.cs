@@ -1,0 +1,95 @@
+// Stand-in for the driving-school web service (DrivingTestWS.asmx), a server that can't be had: an HTTP server on
+// 127.0.0.1 that answers the calls the app makes, each a JSON text wrapped in an ASMX <string> element. Runs and
+// tests point Exchange.WebServiceHttpHead at BaseAddress.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security;
+using System.Text;
+using System.Threading;
+
+public class SchoolService : IDisposable
+{
+	public static readonly Dictionary<string, string> Schools = new Dictionary<string, string>
+	{
+		{ "1101", "北京东方时尚驾校" }, { "1102", "北京海淀驾校" }, { "3101", "上海浦东驾校" }, { "4401", "广州白云驾校" },
+	};
+
+	readonly HttpListener listener = new HttpListener();
+	public readonly string BaseAddress;
+	public readonly List<string> Uploads = new List<string>();
+
+	public SchoolService()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		BaseAddress = "http://127.0.0.1:" + port + "/";
+		listener.Prefixes.Add(BaseAddress);
+		listener.Start();
+		new Thread(Serve) { IsBackground = true }.Start();
+	}
+
+	void Serve()
+	{
+		while (listener.IsListening)
+		{
+			HttpListenerContext context;
+			try { context = listener.GetContext(); }
+			catch (Exception) { return; }
+			try { Answer(context); }
+			catch (Exception) { context.Response.StatusCode = 500; }
+			context.Response.Close();
+		}
+	}
+
+	protected virtual void Answer(HttpListenerContext context)
+	{
+		string path = context.Request.Url.AbsolutePath;
+		Dictionary<string, string> query = Query(context.Request.RawUrl);
+		if (path.EndsWith("/DrivingTestWS.asmx/GetSchoolList"))
+			Reply(context, "[" + string.Join(",", Schools.Select(s => "{\"JXID\":\"" + s.Key + "\",\"JXNAME\":\"" + s.Value + "\"}").ToArray()) + "]");
+		else if (path.EndsWith("/DrivingTestWS.asmx/UploadExamResult"))
+			Reply(context, Upload(query));
+		else
+			context.Response.StatusCode = 404;
+	}
+
+	// Accepted ("0...") when the ID number is given, the school is known and the score is a number.
+	string Upload(Dictionary<string, string> query)
+	{
+		string id, school, score, kemu;
+		query.TryGetValue("sSFZMHM", out id);
+		query.TryGetValue("jxid", out school);
+		query.TryGetValue("Score", out score);
+		query.TryGetValue("kemu", out kemu);
+		int points;
+		if (string.IsNullOrEmpty(id) || school == null || !Schools.ContainsKey(school) || !int.TryParse(score, out points))
+			return "1上传失败：学员或驾校信息不正确";
+		lock (Uploads) Uploads.Add(id + "|" + school + "|" + kemu + "|" + points);
+		return "0上传成功";
+	}
+
+	protected static Dictionary<string, string> Query(string rawUrl)
+	{
+		int q = rawUrl.IndexOf('?');
+		return q < 0 ? new Dictionary<string, string>() : rawUrl.Substring(q + 1).Split('&').Select(p => p.Split(new[] { '=' }, 2))
+			.ToDictionary(p => Uri.UnescapeDataString(p[0]), p => p.Length > 1 ? Uri.UnescapeDataString(p[1]) : "");
+	}
+
+	protected static void Reply(HttpListenerContext context, string text)
+	{
+		byte[] body = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<string xmlns=\"http://tempuri.org/\">"
+			+ SecurityElement.Escape(text) + "</string>");
+		context.Response.ContentType = "text/xml; charset=utf-8";
+		context.Response.OutputStream.Write(body, 0, body.Length);
+	}
+
+	public void Dispose()
+	{
+		listener.Close();
+	}
+}
