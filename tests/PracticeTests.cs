@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 // The main screen and question practice for 科目一 and 科目四.
 public class PracticeTests
@@ -12,13 +13,6 @@ public class PracticeTests
 		Screens.Reset(licence);
 		main = Screens.Main();
 		Host.Run(0.5f);
-	}
-
-	static void Tap(GameObject item)
-	{
-		for (int i = 0; i < 100 && Scene.Locked; i++) Host.Step();
-		Assert.True(item.GetComponent<tk2dUIItem>().Click());
-		Host.Run(1f);
 	}
 
 	[Fact]
@@ -59,16 +53,6 @@ public class PracticeTests
 	{
 		Tap(main.page[page].transform.Find("frame" + button.Substring(1) + "/" + button).gameObject);
 		return GameObject.Find("PanelExam(Clone)").GetComponent<PanelExam>();
-	}
-
-	static string Text(GameObject go, string path)
-	{
-		return go.transform.Find(path).GetComponent<tk2dTextMesh>().text;
-	}
-
-	static string Sprite(GameObject go, string path)
-	{
-		return go.transform.Find(path).GetComponent<tk2dSprite>().CurrentSprite.name;
 	}
 
 	static void Answer(PanelExam exam, params string[] options)
@@ -226,18 +210,6 @@ public class PracticeTests
 		Assert.StartsWith("第5题", Text(exam.scrollHMiddle, "content/question"));
 		Assert.Same(exam.gameObject, keyMonitor.getInstance().CurrentReceiver);
 		Scene.NoErrors();
-	}
-
-	static GameObject Find(string name)
-	{
-		return GameObject.Find(name + "(Clone)");
-	}
-
-	static void Back()
-	{
-		for (int i = 0; i < 100 && Scene.Locked; i++) Host.Step();
-		Host.PressKey(KeyCode.Escape);
-		Host.Run(1f);
 	}
 
 	[Fact]

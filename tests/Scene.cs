@@ -20,4 +20,46 @@ static class Scene
 	{
 		Assert.Equal(new string[0], Host.Errors.ToArray());
 	}
+
+	// Runs the clock until the lock screen lets touches through again.
+	public static void Settle()
+	{
+		for (int i = 0; i < 100 && Locked; i++) Host.Step();
+	}
+
+	public static void Tap(GameObject item, float seconds = 1f)
+	{
+		Settle();
+		Assert.True(item.GetComponent<tk2dUIItem>().Click());
+		Host.Run(seconds);
+	}
+
+	public static void Press(GameObject button)
+	{
+		Settle();
+		Assert.True(button.GetComponent<tk2dButton>().Click());
+		Host.Run(1f);
+	}
+
+	public static void Back()
+	{
+		Settle();
+		Host.PressKey(KeyCode.Escape);
+		Host.Run(1f);
+	}
+
+	public static GameObject Find(string name)
+	{
+		return GameObject.Find(name + "(Clone)");
+	}
+
+	public static string Text(GameObject go, string path)
+	{
+		return go.transform.Find(path).GetComponent<tk2dTextMesh>().text;
+	}
+
+	public static string Sprite(GameObject go, string path)
+	{
+		return go.transform.Find(path).GetComponent<tk2dSprite>().CurrentSprite.name;
+	}
 }
