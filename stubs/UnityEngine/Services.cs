@@ -73,6 +73,7 @@ namespace UnityEngine
 				tex.LoadImage(data);
 				asset = tex;
 			}
+			else if (ext == ".wav") asset = new AudioClip(data);
 			else asset = new TextAsset(data);
 			asset.name = Path.GetFileNameWithoutExtension(file);
 			return asset;
@@ -256,6 +257,29 @@ namespace UnityEngine
 		{
 			return new Sprite { texture = texture };
 		}
+	}
+
+	// A sound: its length read from a WAV header (the byte rate and the size of the data chunk).
+	public sealed class AudioClip : Object
+	{
+		internal AudioClip(byte[] wav)
+		{
+			int byteRate = BitConverter.ToInt32(wav, 28);
+			for (int i = 12; i + 8 <= wav.Length; i += 8 + BitConverter.ToInt32(wav, i + 4))
+				if (Encoding.ASCII.GetString(wav, i, 4) == "data") length = BitConverter.ToInt32(wav, i + 4) / (float)byteRate;
+		}
+
+		public float length { get; private set; }
+	}
+
+	// Plays a clip on the frame clock: isPlaying until its length has run or Stop.
+	public sealed class AudioSource : Behaviour
+	{
+		float started = -1;
+		public AudioClip clip { get; set; }
+		public bool isPlaying { get { return started >= 0 && clip != null && Host.time - started < clip.length; } }
+		public void Play() { started = Host.time; }
+		public void Stop() { started = -1; }
 	}
 
 	public sealed class WaitForSeconds
