@@ -142,7 +142,7 @@ public static class Scenes
 	}
 
 	// The native ad card: a background, the image with its collider, the title, the two logos and a timer.
-	static GameObject NativeCard(Transform parent)
+	public static GameObject NativeCard(Transform parent)
 	{
 		GameObject card = Make("native", "bg", "image", "title", "logo_left", "logo_right", "icon", "timer");
 		card.transform.parent = parent;

@@ -1,5 +1,6 @@
-// Stand-in for the driving-school web service (DrivingTestWS.asmx), a server that can't be had: an HTTP server on
-// 127.0.0.1 that answers the calls the app makes, each a JSON text wrapped in an ASMX <string> element. Runs and
+// Stand-in for the app's web service (DrivingTestWS.asmx, MobileWP.asmx and the KLres files), a server that can't
+// be had: an HTTP server on 127.0.0.1 that answers the calls the app makes, each a JSON text wrapped in an ASMX
+// <string> element, and serves blank placeholder videos (with ranges, at a pace a test can slow down). Runs and
 // tests point Exchange.WebServiceHttpHead at BaseAddress.
 using System;
 using System.Collections.Generic;
@@ -16,6 +17,12 @@ public class SchoolService : IDisposable
 	{
 		{ "1101", "北京东方时尚驾校" }, { "1102", "北京海淀驾校" }, { "3101", "上海浦东驾校" }, { "4401", "广州白云驾校" },
 	};
+
+	// The feeds of PanelTopic (GetBaiduAdContent) and PanelTopic2 (GetBaiduAdContentFeeds).
+	public static readonly string[] Topics = { "科目一", "科目四", "学车技巧" };
+	public static readonly string[] Feeds = { "热点", "路况", "车险", "二手车" };
+	public const int VideoSize = 262144;
+	public int ChunkDelayMs;
 
 	readonly HttpListener listener = new HttpListener();
 	public readonly string BaseAddress;
@@ -46,7 +53,7 @@ public class SchoolService : IDisposable
 		}
 	}
 
-	protected virtual void Answer(HttpListenerContext context)
+	void Answer(HttpListenerContext context)
 	{
 		string path = context.Request.Url.AbsolutePath;
 		Dictionary<string, string> query = Query(context.Request.RawUrl);
@@ -54,6 +61,12 @@ public class SchoolService : IDisposable
 			Reply(context, "[" + string.Join(",", Schools.Select(s => "{\"JXID\":\"" + s.Key + "\",\"JXNAME\":\"" + s.Value + "\"}").ToArray()) + "]");
 		else if (path.EndsWith("/DrivingTestWS.asmx/UploadExamResult"))
 			Reply(context, Upload(query));
+		else if (path.EndsWith("/MobileWP.asmx/GetBaiduAdContent"))
+			Reply(context, Feed("topic", Topics));
+		else if (path.EndsWith("/MobileWP.asmx/GetBaiduAdContentFeeds"))
+			Reply(context, Feed("feed", Feeds));
+		else if (path.StartsWith("/KLres/video/") && path.EndsWith(".mp4"))
+			Video(context);
 		else
 			context.Response.StatusCode = 404;
 	}
@@ -73,14 +86,41 @@ public class SchoolService : IDisposable
 		return "0上传成功";
 	}
 
-	protected static Dictionary<string, string> Query(string rawUrl)
+	string Feed(string kind, string[] names)
+	{
+		return "[" + string.Join(",", names.Select((n, i) => "{\"ConShortName\":\"" + n + "\",\"ConURL\":\"" + BaseAddress + "KLres/" + kind + "/"
+			+ (i + 1) + ".html\",\"Sequence\":" + (i + 1) + "}").ToArray()) + "]";
+	}
+
+	// A blank video of VideoSize bytes, from the start of a "bytes=N-" range, in 8 KB chunks.
+	void Video(HttpListenerContext context)
+	{
+		string range = context.Request.Headers["Range"];
+		int start = range == null ? 0 : int.Parse(range.Substring(6).TrimEnd('-'));
+		if (start > 0)
+		{
+			context.Response.StatusCode = 206;
+			context.Response.AddHeader("Content-Range", "bytes " + start + "-" + (VideoSize - 1) + "/" + VideoSize);
+		}
+		context.Response.ContentType = "video/mp4";
+		context.Response.ContentLength64 = VideoSize - start;
+		byte[] chunk = new byte[8192];
+		for (int sent = start; sent < VideoSize; sent += chunk.Length)
+		{
+			context.Response.OutputStream.Write(chunk, 0, Math.Min(chunk.Length, VideoSize - sent));
+			context.Response.OutputStream.Flush();
+			if (ChunkDelayMs > 0) Thread.Sleep(ChunkDelayMs);
+		}
+	}
+
+	static Dictionary<string, string> Query(string rawUrl)
 	{
 		int q = rawUrl.IndexOf('?');
 		return q < 0 ? new Dictionary<string, string>() : rawUrl.Substring(q + 1).Split('&').Select(p => p.Split(new[] { '=' }, 2))
 			.ToDictionary(p => Uri.UnescapeDataString(p[0]), p => p.Length > 1 ? Uri.UnescapeDataString(p[1]) : "");
 	}
 
-	protected static void Reply(HttpListenerContext context, string text)
+	static void Reply(HttpListenerContext context, string text)
 	{
 		byte[] body = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<string xmlns=\"http://tempuri.org/\">"
 			+ SecurityElement.Escape(text) + "</string>");

@@ -12,9 +12,7 @@ public class ExamTests
 
 	static void Open(int licence = 1)
 	{
-		Screens.Reset(licence);
-		main = Screens.Main();
-		Host.Run(0.5f);
+		main = Screens.Launch(licence);
 	}
 
 	static GameObject Button(PanelSimulation sim, string path)

@@ -10,9 +10,7 @@ public class PracticeTests
 
 	static void Open(int licence = 1)
 	{
-		Screens.Reset(licence);
-		main = Screens.Main();
-		Host.Run(0.5f);
+		main = Screens.Launch(licence);
 	}
 
 	[Fact]
@@ -33,7 +31,7 @@ public class PracticeTests
 		Assert.True(main.buttonDown[5].GetComponent<tk2dButton>().Click());
 		Host.Run(1f);
 		Assert.Equal("main_title", main.title.GetComponent<tk2dSprite>().CurrentSprite.name);
-		Assert.Contains("onCheckNativeAndCPA", main.page[5].GetComponent<PageReceiver>().Received);
+		Assert.Equal(2, Host.AndroidCalls.Count(c => c == "currentActivity.getNativeAd(cpa)"));
 
 		Host.PressKey(KeyCode.Escape);
 		Host.Step();

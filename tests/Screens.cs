@@ -5,18 +5,21 @@ using UnityEngine;
 // that the jobs look up. Buttons that the scene wires to a method send it, as a tap on them does.
 static class Screens
 {
-	// A fresh engine and data folder with the first scene's lock screen and ad bridge, and the bank of the licence.
-	public static void Reset(int licence)
+	// Launches the app with a stored licence, as a later launch does: the first scene's start class reads the
+	// settings, the video list and the bank, and asks for "pageMain", built here.
+	public static PageMainControl Launch(int licence)
 	{
 		Host.Reset();
-		Scenes.Locker();
-		Scenes.ADInterface();
-		UserData.getInstance().initData();
-		UserData.getInstance().LicenseTypes = licence;
 		Exchange.K1_arrayInt = Exchange.K4_arrayInt = null;
 		Exchange.K1_special = Exchange.K4_special = null;
 		Exchange.K1_suiji_index = Exchange.K4_suiji_index = -1;
-		LoadData.Load(licence);
+		UserData.getInstance().LicenseTypes = licence;
+		PageMainControl main = null;
+		Scenes.Register();
+		Host.RegisterScene("pageMain", () => main = Main());
+		Host.LoadLevel("first");
+		Host.Run(0.5f);
+		return main;
 	}
 
 	static T Add<T>(GameObject root, string path) where T : Component
@@ -352,6 +355,11 @@ static class Screens
 		role.line8 = go.Child("moveContent/line8");
 		Scenes.Wire(go, "moveContent/line8/buttonLight", "onButtonLight");
 		role.panelLoginInstantiate = login;
+		role.panelInfoInstantiate = InfoPrefab();
+		GameObject video = VideoPrefab();
+		role.panelVideoDownloadInstantiate = VideoDownloadPrefab(1, video);
+		role.panelVideoDownload2Instantiate = VideoDownloadPrefab(2, video);
+		role.panelVideoDownload3Instantiate = VideoDownloadPrefab(3, video);
 		GameObject select = Scenes.SelectScreen();
 		select.GetComponent<PageSelect>().isReSelect = true;
 		role.panelSelectInstantiate = Prefab(select);
@@ -527,27 +535,269 @@ static class Screens
 		GameObject login = PanelLoginPrefab();
 		main.panelRoleInstantiate = PanelRolePrefab(login);
 		main.page = new GameObject[6];
-		for (int i = 0; i < 6; i++)
-		{
-			if (i == 1) main.page[i] = PracticePage<PageMain2>("page2", main.p2, main.p3, panelList, panelExam, login);
-			else if (i == 4) main.page[i] = PracticePage<PageMain5>("page5", main.p2, main.p3, panelList, panelExam, login);
-			else main.page[i] = Scenes.Make("page" + (i + 1));
-			if (i != 1 && i != 4) main.page[i].AddComponent<PageReceiver>();
-			main.page[i].transform.parent = main.contentUp.transform;
-		}
+		Scenes.Grow(go, "contentUp/buttonBack");
+		main.page[0] = ArticlePage<PageMain1>("page1", main, "a1", "a2");
+		main.page[1] = PracticePage<PageMain2>("page2", main.p2, main.p3, panelList, panelExam, login);
+		main.page[2] = LessonPage<PageMain3>("page3", main);
+		main.page[3] = LessonPage<PageMain4>("page4", main);
+		main.page[4] = PracticePage<PageMain5>("page5", main.p2, main.p3, panelList, panelExam, login);
+		main.page[5] = ArticlePage<PageMain6>("page6", main, "m1", "m2");
+		foreach (GameObject page in main.page) page.transform.parent = main.contentUp.transform;
+		main.panelTopicInstantiate = TopicPrefab<PanelTopic>();
+		main.panelTopic2Instantiate = TopicPrefab<PanelTopic2>();
+		Scenes.Wire(go, "contentUp/buttonRole/buttonTopic", "onTopic");
+		Button(go, "contentDown/6/pic", "onDownPage6", "onUpPage6", "onClickPage6");
+		Button(go, "contentDown/1/pic", "onDownPage1", "onUpPage1", "onClickPage1");
 		go.SetActive(true);
 		return main;
 	}
-}
 
-// The pages of tabs 1, 3, 4 and 6 belong to later screens; here they only take the messages the main page sends.
-class PageReceiver : MonoBehaviour
-{
-	public System.Collections.Generic.List<string> Received = new System.Collections.Generic.List<string>();
-	void UIAdjustment(GameObject p3) { Received.Add("UIAdjustment"); }
-	void RefleshLayout() { Received.Add("RefleshLayout"); }
-	void onBack() { Received.Add("onBack"); }
-	void onQuitApp() { Received.Add("onQuitApp"); }
-	void onCheckNativeAndCPA() { Received.Add("onCheckNativeAndCPA"); }
-	void onDisableNative() { Received.Add("onDisableNative"); }
+	// Tab 1 (PageMain1) or tab 6 (PageMain6): items that open a page in the web view; tab 6 adds the CPA picture
+	// and the "cpa" ad card.
+	static GameObject ArticlePage<T>(string name, PageMainControl main, params string[] items) where T : MonoBehaviour
+	{
+		GameObject go = Inactive(name, "htmlBox", "CPA");
+		T page = go.AddComponent<T>();
+		go.AddComponent<tk2dUIScrollableArea>();
+		foreach (string item in items)
+		{
+			Add<tk2dSlicedSprite>(Scenes.Grow(go, item), item);
+			Add<tk2dUIItem>(go, item);
+		}
+		Set(page, "buttons", items.Select(i => go.Child(i)).ToArray());
+		Set(page, "htmlBox", go.Child("htmlBox"));
+		go.Child("htmlBox").AddComponent<BoxCollider>();
+		go.Child("htmlBox").SetActive(false);
+		Set(page, "buttonRole", main.buttonRole);
+		Set(page, "buttonBack", main.contentUp.Child("buttonBack"));
+		foreach (string p in new[] { "pTop", "p2", "p3" }) Set(page, p, main.GetType().GetField(p).GetValue(main));
+		if (page is PageMain6 six)
+		{
+			six.panelMain = main.gameObject;
+			six.buttonClose = Scenes.Grow(go, "buttonClose").Child("buttonClose");
+			six.CPA = go.Child("CPA");
+			six.CPA.AddComponent<tk2dUIItem>();
+			six.CPA.AddComponent<SpriteRenderer>();
+			six.CPA.AddComponent<BoxCollider>().enabled = false;
+			six.native = Scenes.NativeCard(go.transform);
+		}
+		go.SetActive(true);
+		return go;
+	}
+
+	// Tab 3 (PageMain3, 科目二) or tab 4 (PageMain4, 科目三): an article button, nine video buttons v1..v9 and the
+	// download manager of each licence; tab 4 adds the drill buttons "1" (light) and "2" (voice).
+	static GameObject LessonPage<T>(string name, PageMainControl main) where T : MonoBehaviour
+	{
+		GameObject go = Inactive(name, "pDownTop", "htmlBox", "h1", "tDown", "s1", "s2");
+		T page = go.AddComponent<T>();
+		go.AddComponent<tk2dUIScrollableArea>();
+		Add<tk2dUIScrollableArea>(go, "tDown");
+		Add<tk2dButton>(go, "h1");
+		Set(page, "htmlButtons", new[] { go.Child("h1") });
+		Set(page, "videoButtons", Enumerable.Range(1, 9).Select(i =>
+		{
+			GameObject v = Scenes.Grow(go, "tDown/v" + i + "/t").Child("tDown/v" + i);
+			v.AddComponent<tk2dUIItem>();
+			v.AddComponent<tk2dSprite>();
+			Add<tk2dTextMesh>(v, "t");
+			return v;
+		}).ToArray());
+		foreach (string p in new[] { "pDownTop", "htmlBox", "tDown" }) Set(page, p, go.Child(p));
+		go.Child("htmlBox").SetActive(false);
+		Set(page, "buttonRole", main.buttonRole);
+		Set(page, "buttonBack", main.contentUp.Child("buttonBack"));
+		foreach (string p in new[] { "pTop", "p2", "p3" }) Set(page, p, main.GetType().GetField(p).GetValue(main));
+		GameObject video = VideoPrefab();
+		Set(page, "panelVideoInstantiate", video);
+		Set(page, "panelVideoDownloadInstantiate", VideoDownloadPrefab(1, video));
+		Set(page, "panelVideoDownload2Instantiate", VideoDownloadPrefab(2, video));
+		Set(page, "panelVideoDownload3Instantiate", VideoDownloadPrefab(3, video));
+		if (page is PageMain4 four)
+		{
+			four.buttons = new[] { "1", "2" }.Select(n =>
+			{
+				GameObject b = Scenes.Grow(go, "drills/" + n).Child("drills/" + n);
+				b.AddComponent<tk2dButton>();
+				b.AddComponent<tk2dSlicedSprite>();
+				return b;
+			}).ToArray();
+			four.s1 = go.Child("s1");
+			four.s1.AddComponent<tk2dSprite>();
+			four.s2 = go.Child("s2");
+			four.s2.AddComponent<tk2dSprite>();
+			four.panelVoiceInstantiate = VoicePrefab();
+		}
+		go.SetActive(true);
+		return go;
+	}
+
+	// One set of player controls (VideoController).
+	static VideoController Controls(GameObject player, string path)
+	{
+		Scenes.Grow(player, path + "/play", path + "/jindu", path + "/progress", path + "/full", path + "/currentTime", path + "/fullTime",
+			path + "/title", path + "/up", path + "/down");
+		VideoController c = Add<VideoController>(player, path);
+		c.play = player.Child(path + "/play");
+		c.play.AddComponent<tk2dSprite>();
+		c.jindu = player.Child(path + "/jindu");
+		c.jindu.AddComponent<tk2dButton>();
+		c.progress = Add<tk2dSlicedSprite>(player, path + "/progress");
+		c.full = player.Child(path + "/full");
+		c.currentTime = Add<tk2dTextMesh>(player, path + "/currentTime");
+		c.fullTime = Add<tk2dTextMesh>(player, path + "/fullTime");
+		c.title = Add<tk2dTextMesh>(player, path + "/title");
+		c.up = player.Child(path + "/up");
+		c.up.AddComponent<tk2dCameraAnchor>();
+		c.down = player.Child(path + "/down");
+		c.down.AddComponent<tk2dCameraAnchor>();
+		c.jinduLeft = -2.8f;
+		c.jinduRight = 2.8f;
+		c.progressLength = 560;
+		return c;
+	}
+
+	// The video page (VideoControl): the player (MyVideo) above, the lesson's web page below, the tips bar.
+	static GameObject VideoPrefab()
+	{
+		GameObject go = Inactive("VideoControl", "pTopVideo", "pTopTips", "tips", "video", "player/percent", "player/buttonTouch", "player/buttonMiddle",
+			"player/timer", "player/controlCenter", "player/preview");
+		VideoControl control = go.AddComponent<VideoControl>();
+		go.AddComponent<tk2dSlicedSprite>();
+		control.pTopVideo = go.Child("pTopVideo");
+		control.pTopTips = go.Child("pTopTips");
+		control.tips = go.Child("tips");
+		MyVideo video = control.myVideo = Add<MyVideo>(go, "player");
+		video.myParent = go.transform;
+		video.tips = control.tips;
+		video.video = go.Child("video");
+		video.video.AddComponent<MediaPlayerCtrl>();
+		video.video.AddComponent<MeshRenderer>();
+		video.percent = go.Child("player/percent");
+		video.percent.AddComponent<tk2dTextMesh>();
+		video.buttonTouch = go.Child("player/buttonTouch");
+		video.buttonTouch.AddComponent<BoxCollider>();
+		video.buttonMiddle = go.Child("player/buttonMiddle");
+		video.buttonMiddle.AddComponent<tk2dSprite>();
+		video.timer = go.Child("player/timer");
+		video.controlCenter = go.Child("player/controlCenter");
+		video.preview = go.Child("player/preview");
+		video.preview.AddComponent<tk2dSprite>();
+		video.normalController = Controls(go, "player/controlNormal");
+		video.fullController = Controls(go, "player/controlFull");
+		video.controlNormal = go.Child("player/controlNormal");
+		video.controlFull = go.Child("player/controlFull");
+		video.controlFull.SetActive(false);
+		return Prefab(go);
+	}
+
+	// The download manager of a licence: the 科目二 and 科目三 tiles v1..vN, each a TileVideo with its play item
+	// "v1", its name, its control button and progress.
+	public static GameObject VideoDownloadPrefab(int licence, GameObject video)
+	{
+		GameObject go = Inactive("PanelVideoDownload", "pTop", "buttonKM2", "buttonKM3", "videoTitle", "panelKM2/content", "panelKM3/content");
+		PanelVideoDownload panel = go.AddComponent<PanelVideoDownload>();
+		foreach (string p in new[] { "pTop", "buttonKM2", "buttonKM3", "videoTitle", "panelKM2", "panelKM3" }) Set(panel, p, go.Child(p));
+		foreach (string p in new[] { "buttonKM2", "buttonKM3", "videoTitle" }) Add<tk2dSprite>(go, p);
+		go.Child("videoTitle").SetActive(false);
+		Add<tk2dUIScrollableArea>(go, "panelKM2").contentContainer = go.Child("panelKM2/content");
+		Add<tk2dUIScrollableArea>(go, "panelKM3").contentContainer = go.Child("panelKM3/content");
+		int[] km2 = { 5, 9, 5 }, km3 = { 9, 1, 2 };
+		panel.tileKM2 = Tiles(go, "panelKM2/content", km2[licence - 1]);
+		panel.tileKM3 = Tiles(go, "panelKM3/content", km3[licence - 1]);
+		panel.panelVideoInstantiate = video;
+		return Prefab(go);
+	}
+
+	static Transform[] Tiles(GameObject go, string parent, int count)
+	{
+		return Enumerable.Range(1, count).Select(i =>
+		{
+			string path = parent + "/v" + i;
+			Scenes.Grow(go, path + "/v1", path + "/name", path + "/button", path + "/undown", path + "/down", path + "/progress/bar",
+				path + "/progress/info", path + "/fileInfo");
+			TileVideo tile = Add<TileVideo>(go, path);
+			Add<tk2dUIItem>(go, path + "/v1");
+			Add<tk2dTextMesh>(go, path + "/name");
+			tile.buttonControl = go.Child(path + "/button");
+			tile.buttonControl.AddComponent<tk2dSprite>();
+			tile.buttonControl.AddComponent<tk2dUIItem>();
+			tile.undown = go.Child(path + "/undown");
+			tile.down = go.Child(path + "/down");
+			tile.progress = go.Child(path + "/progress");
+			foreach (GameObject state in new[] { tile.undown, tile.down, tile.progress }) state.SetActive(false);
+			tile.progressBar = Add<tk2dSlicedSprite>(go, path + "/progress/bar");
+			tile.progressLength = 400;
+			tile.downloadInfo = Add<tk2dTextMesh>(go, path + "/progress/info");
+			tile.fileInfo = Add<tk2dTextMesh>(go, path + "/fileInfo");
+			return go.Child(path).transform;
+		}).ToArray();
+	}
+
+	// The drills: the light tab with light1, light2 and the voice tab with voice1, voice2, and the playing mark.
+	static GameObject VoicePrefab()
+	{
+		GameObject go = Inactive("PanelVoice", "pTop", "buttonLight", "buttonVoice", "panelLight", "panelVoice/content");
+		PanelVoice panel = go.AddComponent<PanelVoice>();
+		foreach (string p in new[] { "pTop", "buttonLight", "buttonVoice", "panelLight", "panelVoice" }) Set(panel, p, go.Child(p));
+		Add<tk2dSprite>(go, "buttonLight");
+		Add<tk2dSprite>(go, "buttonVoice");
+		Add<tk2dUIScrollableArea>(go, "panelVoice").contentContainer = go.Child("panelVoice/content");
+		GameObject[] Clips(string parent, params string[] names)
+		{
+			return names.Select(n =>
+			{
+				GameObject b = Scenes.Grow(go, parent + "/" + n + "/button", parent + "/" + n + "/t").Child(parent + "/" + n);
+				b.AddComponent<tk2dUIItem>();
+				b.AddComponent<tk2dSlicedSprite>();
+				Add<MeshRenderer>(b, "button");
+				return b;
+			}).ToArray();
+		}
+		panel.buttonLights = Clips("panelLight", "light1", "light2");
+		panel.buttonVoices = Clips("panelVoice/content", "voice1", "voice2");
+		GameObject mark = Inactive("playing");
+		mark.AddComponent<tk2dSpriteAnimator>();
+		panel.playVoiceInstantiate = Prefab(mark);
+		return Prefab(go);
+	}
+
+	// PanelTopic or PanelTopic2: the title, the strip of feed tabs, the close button and the web view's place.
+	static GameObject TopicPrefab<T>() where T : MonoBehaviour
+	{
+		GameObject go = Inactive(typeof(T).Name, "contentUp/titleS", "scroll/content", "banner", "pTop", "buttonClose");
+		T panel = go.AddComponent<T>();
+		Add<tk2dTextMesh>(go, "contentUp/titleS");
+		Set(panel, "scroll", Add<tk2dUIScrollableArea>(go, "scroll"));
+		foreach (string p in new[] { "banner", "pTop", "buttonClose" }) Set(panel, p, go.Child(p));
+		Set(panel, "content", go.Child("scroll/content"));
+		Add<tk2dSlicedSprite>(go, "banner");
+		Set(panel, "pressDown", StaticValues.dayRightColor);
+		Set(panel, "pressUp", StaticValues.dayColorWord);
+		GameObject label = Inactive("label");
+		label.AddComponent<tk2dTextMesh>();
+		label.AddComponent<tk2dUIItem>();
+		Set(panel, "labelInstantiate", Prefab(label));
+		return Prefab(go);
+	}
+
+	// The about page: version, website and the three lines that open web pages.
+	static GameObject InfoPrefab()
+	{
+		GameObject go = Inactive("PanelInfo", "version", "website", "title", "pTop", "htmlBox", "line1", "line2", "line2-1");
+		PanelInfo info = go.AddComponent<PanelInfo>();
+		info.version = Add<tk2dTextMesh>(go, "version");
+		info.website = Add<tk2dTextMesh>(go, "website");
+		info.title = go.Child("title");
+		info.title.AddComponent<tk2dSprite>();
+		info.pTop = go.Child("pTop");
+		info.htmlBox = go.Child("htmlBox");
+		info.htmlBox.SetActive(false);
+		foreach (string line in new[] { "line1", "line2", "line2-1" })
+		{
+			Add<tk2dSlicedSprite>(go, line);
+			Button(go, line, "onButtonDown", "onButtonUp", "onButtonClick");
+		}
+		return Prefab(go);
+	}
 }

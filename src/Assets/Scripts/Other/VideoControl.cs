@@ -128,7 +128,7 @@ public class VideoControl : MonoBehaviour
         pTop = obs[0] as GameObject;
         buttonBack = obs[1] as GameObject;
         buttonRole = obs[2] as GameObject;
-        debug = obs[6] as string;
+        debug = obs[7] as string;
         myVideo.init(obs[3] as string, obs[5] as string,obs[6] as string, webview);
         setCurrentGO();
         transform.localPosition = new Vector3(6.4f, pTop.transform.position.y, -4.0f);
@@ -146,7 +146,7 @@ public class VideoControl : MonoBehaviour
         UIAdjustment();
         LockScreen.getInstance().lockAll();
         pTop = obs[0] as GameObject;
-        debug = obs[4] as string;
+        debug = obs[5] as string;
         myVideo.init(obs[1] as string, obs[3] as string,obs[4] as string,webview);
         setCurrentGO();
         transform.localPosition = new Vector3(6.4f, pTop.transform.position.y, -4.0f);

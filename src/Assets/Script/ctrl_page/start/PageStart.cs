@@ -22,7 +22,7 @@ public class PageStart : MonoBehaviour {
 		}
 	}
 
-	//视频列表 Resources/video: {"p3/v1":{"video_name",...},...}
+	//视频列表 Resources/video: {"p3/v1":{"video_name",...},...}, 下载地址相对于服务器地址
 	void loadVideoInfo () {
 		Exchange.videoInfoDic = new Dictionary<string, VideoInfoBlock> ();
 		TextAsset ta = Resources.Load ("video") as TextAsset;
@@ -34,7 +34,7 @@ public class PageStart : MonoBehaviour {
 			vib.video_size = item ["video_size"].ToString ();
 			vib.video_length = item ["video_length"].ToString ();
 			vib.video_button = item ["video_button"].ToString ();
-			vib.video_downloadpath = item ["video_downloadpath"].ToString ();
+			vib.video_downloadpath = Exchange.WebServiceHttpHead + item ["video_downloadpath"].ToString ();
 			Exchange.videoInfoDic.Add (kvp.Key, vib);
 		}
 	}
