@@ -47,9 +47,13 @@ public class SchoolService : IDisposable
 			HttpListenerContext context;
 			try { context = listener.GetContext(); }
 			catch (Exception) { return; }
-			try { Answer(context); }
-			catch (Exception) { context.Response.StatusCode = 500; }
-			context.Response.Close();
+			ThreadPool.QueueUserWorkItem(_ =>
+			{
+				try { Answer(context); }
+				catch (Exception) { context.Response.StatusCode = 500; }
+				try { context.Response.Close(); }
+				catch (Exception) { }
+			});
 		}
 	}
 

@@ -13,6 +13,9 @@ static class Screens
 		Exchange.K1_arrayInt = Exchange.K4_arrayInt = null;
 		Exchange.K1_special = Exchange.K4_special = null;
 		Exchange.K1_suiji_index = Exchange.K4_suiji_index = -1;
+		ADControl ads = ADControl.getInstance();
+		ads.Page1 = ads.Page6 = ads.TopicState = ads.WtsState = false;
+		ads.TopicNewPic = 0;
 		UserData.getInstance().LicenseTypes = licence;
 		PageMainControl main = null;
 		Scenes.Register();
