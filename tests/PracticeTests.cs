@@ -410,6 +410,8 @@ public class PracticeTests
 		Assert.True(Exchange.isNight);
 		Assert.Equal("exam_wrong_night", Sprite(page, "content/B/circle"));
 		Assert.Equal("exam_circle_night", Sprite(page, "content/C/circle"));
+		Assert.True(page.transform.Find("content/B/q").GetComponent<tk2dTextMesh>().color == StaticValues.nightWrongColor);
+		Assert.True(page.transform.Find("content/A/q").GetComponent<tk2dTextMesh>().color == StaticValues.nightRightColor);
 		Assert.Equal("type_night", Sprite(page, "content/question/type"));
 		Assert.True(page.transform.Find("content/question").GetComponent<tk2dTextMesh>().color == StaticValues.nightColorWord);
 		Assert.True(exam.mask.GetComponent<tk2dSlicedSprite>().color == StaticValues.nightColorBG);
@@ -419,6 +421,7 @@ public class PracticeTests
 		settings.SendMessage("onButton4");
 		Assert.False(Exchange.isNight);
 		Assert.Equal("exam_wrong", Sprite(page, "content/B/circle"));
+		Assert.True(page.transform.Find("content/B/q").GetComponent<tk2dTextMesh>().color == StaticValues.dayWrongColor);
 		Assert.Equal("type", Sprite(page, "content/question/type"));
 		Assert.True(page.transform.Find("content/question").GetComponent<tk2dTextMesh>().color == StaticValues.dayColorWord);
 		Assert.Equal("listWrong", Sprite(Sheet.transform.Find("bg/content").GetChild(0).gameObject, "circle"));

@@ -14,21 +14,8 @@ public class SettingsTests
 		int nights = 0;
 		Messenger.AddListener("onNight", () => nights++);
 
-		GameObject go = Scenes.Make("PanelSet", "content", "content/switch1", "content/switch2", "content/switch3", "content/switch4", "mask");
-		PanelSet panel = go.AddComponent<PanelSet>();
-		panel.content = go.Child("content");
-		panel.switch1 = go.Child("content/switch1");
-		panel.switch2 = go.Child("content/switch2");
-		panel.switch3 = go.Child("content/switch3");
-		panel.switch4 = go.Child("content/switch4");
-		foreach (GameObject s in new[] { panel.switch1, panel.switch2, panel.switch3, panel.switch4 })
-		{
-			s.AddComponent<tk2dSprite>();
-			s.AddComponent<tk2dSpriteAnimator>();
-		}
-		panel.mask = go.Child("mask").AddComponent<tk2dSlicedSprite>();
-		panel.to = new Color(0, 0, 0, 0.5f);
-
+		GameObject go = (GameObject)Object.Instantiate(Screens.PanelSetPrefab());
+		PanelSet panel = go.GetComponent<PanelSet>();
 		go.SendMessage("init", screen);
 		Assert.True(Scene.Locked);
 		Assert.Equal("11", panel.switch1.GetComponent<tk2dSprite>().CurrentSprite.name);

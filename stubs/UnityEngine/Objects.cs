@@ -46,11 +46,6 @@ namespace UnityEngine
 			return base.GetHashCode();
 		}
 
-		public override string ToString()
-		{
-			return name + " (" + GetType().Name + ")";
-		}
-
 		public static void Destroy(Object obj)
 		{
 			if (!IsNull(obj)) Host.QueueDestroy(obj);
@@ -259,7 +254,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		Transform parentTransform;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -341,8 +336,6 @@ namespace UnityEngine
 			foreach (Transform c in children.ToList())
 				foreach (Transform t in c.Subtree()) yield return t;
 		}
-
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 	}
 
 	public class MonoBehaviour : Behaviour

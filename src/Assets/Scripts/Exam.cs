@@ -861,18 +861,17 @@ public class Exam : MonoBehaviour
         tk2dSprite s = an[i].transform.FindChild("circle").GetComponent<tk2dSprite>();
         s.SetSprite(s.CurrentSprite.name + nightStr);
         an[i].transform.FindChild("circle/t").GetComponent<tk2dTextMesh>().color = StaticValues.nightColorWord;
-        an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color = StaticValues.nightColorWord;
         if (an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color == noneColor)
         {
-          back.color = StaticValues.nightColorWord;
+          an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color = StaticValues.nightColorWord;
         }
         else if (an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color == rightColor)
         {
-          back.color = StaticValues.nightRightColor;
+          an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color = StaticValues.nightRightColor;
         }
         else if (an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color == wrongColor)
         {
-          back.color = StaticValues.nightWrongColor;
+          an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color = StaticValues.nightWrongColor;
         }
       }
       question.GetComponent<tk2dTextMesh>().color = StaticValues.nightColorWord;
@@ -922,18 +921,17 @@ public class Exam : MonoBehaviour
           s.SetSprite(s.CurrentSprite.name.Replace(nightStr, string.Empty));
         }
         an[i].transform.FindChild("circle/t").GetComponent<tk2dTextMesh>().color = StaticValues.dayColorWord;
-        an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color = StaticValues.dayColorWord;
         if (an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color == noneColor)
         {
-          back.color = StaticValues.dayColorWord;
+          an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color = StaticValues.dayColorWord;
         }
         else if (an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color == rightColor)
         {
-          back.color = StaticValues.dayRightColor;
+          an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color = StaticValues.dayRightColor;
         }
         else if (an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color== wrongColor)
         {
-          back.color = StaticValues.dayWrongColor;
+          an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color = StaticValues.dayWrongColor;
         }
       }
       question.GetComponent<tk2dTextMesh>().color = StaticValues.dayColorWord;
