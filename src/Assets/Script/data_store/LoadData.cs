@@ -28,21 +28,10 @@ public class LoadData
 
 		Exchange.K1_favourite = new List<int>();
 		Exchange.K4_favourite = new List<int>();
-		reader = db.ExecuteQuery("select * from L" + licenseType + "_favourite");
-		while (reader.Read()) {
-			List<int> list = reader.GetString(reader.GetOrdinal("kemu")).Equals("1") ? Exchange.K1_favourite : Exchange.K4_favourite;
-			list.Add(int.Parse(reader.GetString(reader.GetOrdinal("id"))));
-		}
-		reader.Close();
-
+		loadList(db, "select * from L" + licenseType + "_favourite", Exchange.K1_favourite, Exchange.K4_favourite);
 		Exchange.K1_incorrect = new List<int>();
 		Exchange.K4_incorrect = new List<int>();
-		reader = db.ExecuteQuery("select * from L" + licenseType + "_incorrect");
-		while (reader.Read()) {
-			List<int> list = reader.GetString(reader.GetOrdinal("kemu")).Equals("1") ? Exchange.K1_incorrect : Exchange.K4_incorrect;
-			list.Add(int.Parse(reader.GetString(reader.GetOrdinal("id"))));
-		}
-		reader.Close();
+		loadList(db, "select * from L" + licenseType + "_incorrect", Exchange.K1_incorrect, Exchange.K4_incorrect);
 
 		Exchange.K1_detail = new Dictionary<int, string>();
 		Exchange.K4_detail = new Dictionary<int, string>();
@@ -53,5 +42,16 @@ public class LoadData
 		}
 		reader.Close();
 		db.CloseSqlConnection();
+	}
+
+	//题号按科目分到科目一/科目四的列表
+	private static void loadList(DbAccess db, string sql, List<int> k1, List<int> k4)
+	{
+		SqliteDataReader reader = db.ExecuteQuery(sql);
+		while (reader.Read()) {
+			List<int> list = reader.GetString(reader.GetOrdinal("kemu")).Equals("1") ? k1 : k4;
+			list.Add(int.Parse(reader.GetString(reader.GetOrdinal("id"))));
+		}
+		reader.Close();
 	}
 }
