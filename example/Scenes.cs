@@ -1,5 +1,6 @@
 // The scenes that the start builds, as the Unity scenes hold them: the first scene (the start class, the ad
-// bridge, the lock screen, the download manager) and "select" (PageSelect, its ad card and the city picker).
+// bridge, the lock screen, the download manager), "select" (PageSelect, its ad card and the city picker) and
+// "pageMain" (Screens.Main).
 // Each object has the fields and child paths that its scripts look up.
 using UnityEngine;
 
@@ -54,6 +55,7 @@ public static class Scenes
 	{
 		Host.RegisterScene("first", First);
 		Host.RegisterScene("select", Select);
+		Host.RegisterScene("pageMain", () => Screens.Main());
 	}
 
 	public static void First()

@@ -1,15 +1,17 @@
 // Stand-in for the app's web service (DrivingTestWS.asmx, MobileWP.asmx and the KLres files), a server that can't
 // be had: an HTTP server on 127.0.0.1 that answers the calls the app makes, each a JSON text wrapped in an ASMX
-// <string> element, and serves blank placeholder videos (with ranges, at a pace a test can slow down). Runs and
-// tests point Exchange.WebServiceHttpHead at BaseAddress.
+// <string> element, and serves a blank placeholder CPA picture and blank placeholder videos (with ranges, at a pace
+// a test can slow down). Runs and tests point Exchange.WebServiceHttpHead at BaseAddress.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security;
 using System.Text;
 using System.Threading;
+using UnityEngine;
 
 public class SchoolService : IDisposable
 {
@@ -50,7 +52,7 @@ public class SchoolService : IDisposable
 			ThreadPool.QueueUserWorkItem(_ =>
 			{
 				try { Answer(context); }
-				catch (Exception) { context.Response.StatusCode = 500; }
+				catch (Exception) { context.Response.Abort(); return; }
 				try { context.Response.Close(); }
 				catch (Exception) { }
 			});
@@ -69,6 +71,8 @@ public class SchoolService : IDisposable
 			Reply(context, Feed("topic", Topics));
 		else if (path.EndsWith("/MobileWP.asmx/GetBaiduAdContentFeeds"))
 			Reply(context, Feed("feed", Feeds));
+		else if (path == "/KLres/AD/ad-wts/ad-wts.png")
+			Picture(context);
 		else if (path.StartsWith("/KLres/video/") && path.EndsWith(".mp4"))
 			Video(context);
 		else
@@ -115,6 +119,14 @@ public class SchoolService : IDisposable
 			context.Response.OutputStream.Flush();
 			if (ChunkDelayMs > 0) Thread.Sleep(ChunkDelayMs);
 		}
+	}
+
+	// The CPA picture: the blank placeholder picture of the questions.
+	static void Picture(HttpListenerContext context)
+	{
+		byte[] png = File.ReadAllBytes(Path.Combine(Host.ResourcesPath, "image/sign.bytes"));
+		context.Response.ContentType = "image/png";
+		context.Response.OutputStream.Write(png, 0, png.Length);
 	}
 
 	static Dictionary<string, string> Query(string rawUrl)

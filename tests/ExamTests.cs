@@ -12,7 +12,7 @@ public class ExamTests
 
 	static void Open(int licence = 1)
 	{
-		main = Screens.Launch(licence);
+		main = Scene.Launch(licence);
 	}
 
 	static GameObject Button(PanelSimulation sim, string path)

@@ -31,7 +31,7 @@ public class MediaTests
 	[Fact]
 	public void AnArticleOfTabOneOpensInTheWebViewAndBackClosesIt()
 	{
-		PageMainControl main = Screens.Launch(1);
+		PageMainControl main = Scene.Launch(1);
 		GameObject page = main.page[0];
 		Tap(page.transform.Find("a2").gameObject);
 		Assert.Equal("file://" + Host.DataPath + "/data/p1/a2/main.html", WebView(page).Url);
@@ -49,8 +49,12 @@ public class MediaTests
 	[Fact]
 	public void TabSixOpensItsPagesAndAdsAndAPageSixAdTakesOverTheTab()
 	{
-		PageMainControl main = Screens.Launch(1);
+		using SchoolService school = new SchoolService();
+		Exchange.WebServiceHttpHead = school.BaseAddress;
+		PageMainControl main = Scene.Launch(1);
 		GameObject page = main.page[5];
+		GameObject.Find("ADControlInterface").SendMessage("onChangeWTS", "1");
+		Host.Run(1f);
 		Tab(main, 6);
 		Assert.Equal(2, Host.AndroidCalls.Count(c => c == "currentActivity.getNativeAd(cpa)"));
 		Tap(page.transform.Find("m1").gameObject);
@@ -88,7 +92,7 @@ public class MediaTests
 		using (SchoolService school = new SchoolService())
 		{
 			Exchange.WebServiceHttpHead = school.BaseAddress;
-			PageMainControl main = Screens.Launch(1);
+			PageMainControl main = Scene.Launch(1);
 			GameObject.Find("ADControlInterface").SendMessage("onChangeTopic", "1");
 			Host.Run(1f);
 			Assert.Contains("科目四", PlayerPrefs.GetString("topicData", ""));
@@ -130,7 +134,7 @@ public class MediaTests
 	[Fact]
 	public void TheAboutPageShowsTheVersionAndOpensItsPagesThenReturns()
 	{
-		PageMainControl main = Screens.Launch(1);
+		PageMainControl main = Scene.Launch(1);
 		main.SendMessage("onRole");
 		Host.Run(1f);
 		GameObject role = Find("PanelRole");
@@ -160,7 +164,7 @@ public class MediaTests
 		using (SchoolService school = new SchoolService())
 		{
 			Exchange.WebServiceHttpHead = school.BaseAddress;
-			PageMainControl main = Screens.Launch(1);
+			PageMainControl main = Scene.Launch(1);
 			Tab(main, 4);
 			GameObject lessons = main.page[3];
 			Assert.Equal("科目三小车 上车准备", Text(lessons, "tDown/v1/t"));
@@ -210,7 +214,7 @@ public class MediaTests
 		using (SchoolService school = new SchoolService())
 		{
 			Exchange.WebServiceHttpHead = school.BaseAddress;
-			PageMainControl main = Screens.Launch(2);
+			PageMainControl main = Scene.Launch(2);
 			Tab(main, 3);
 			main.page[2].SendMessage("onMore");
 			Host.Run(1f);
@@ -252,7 +256,7 @@ public class MediaTests
 	[Fact]
 	public void AVoiceDrillPlaysTheTappedClipForItsLengthAndASecondTapStopsIt()
 	{
-		PageMainControl main = Screens.Launch(1);
+		PageMainControl main = Scene.Launch(1);
 		Tab(main, 4);
 		Press(main.page[3].transform.Find("drills/2").gameObject);
 		GameObject drills = Find("PanelVoice");

@@ -10,7 +10,7 @@ public class PracticeTests
 
 	static void Open(int licence = 1)
 	{
-		main = Screens.Launch(licence);
+		main = Scene.Launch(licence);
 	}
 
 	[Fact]
@@ -393,6 +393,7 @@ public class PracticeTests
 		Assert.True(zoom == null);
 		Assert.Equal(0, pic.GetComponent<SpriteRenderer>().sortingOrder);
 		Assert.Same(exam.gameObject, keyMonitor.getInstance().CurrentReceiver);
+		Assert.False(exam.scrollHLeft.transform.Find("content/pic").GetComponent<tk2dUIItem>().Click());
 		Scene.NoErrors();
 	}
 

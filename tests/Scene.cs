@@ -5,7 +5,7 @@ using Xunit;
 
 // The host set up for a test: a fresh engine and data folder (or the one given, as a relaunch) with the lock
 // screen's collider.
-static class Scene
+static partial class Scene
 {
 	public static string Reset(string dataPath = null)
 	{

@@ -103,11 +103,12 @@ public class tk2dUIManager : MonoBehaviour
 
 	public void OverrideClearAllChildrenPresses(tk2dUIItem item) { }
 
-	// A touch reaches the object unless an enabled collider of another object lies in front of it (smaller z)
-	// and covers its point.
+	// A touch reaches the object unless its own collider is off, or an enabled collider of another object lies in
+	// front of it (smaller z) and covers its point.
 	internal static bool Reaches(GameObject target)
 	{
-		if (!target.activeInHierarchy) return false;
+		BoxCollider own = target.GetComponent<BoxCollider>();
+		if (!target.activeInHierarchy || own != null && !own.enabled) return false;
 		Vector3 p = target.transform.position;
 		foreach (BoxCollider c in Host.Colliders())
 		{

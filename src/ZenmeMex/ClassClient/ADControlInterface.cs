@@ -255,7 +255,7 @@ public class ADControlInterface : MonoBehaviour {
 	}
 
 	IEnumerator onGetCPA(){
-		WWW www = new WWW("https://schoolservice.example/KLres/AD/ad-wts/ad-wts.png");
+		WWW www = new WWW(Exchange.WebServiceHttpHead + "KLres/AD/ad-wts/ad-wts.png");
 		
 		while (!www.isDone) {
 			yield return www;
