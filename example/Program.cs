@@ -76,9 +76,8 @@ static class Program
 				.Select(g => g.transform.Find(word.Substring(g.name.Length + 1))).FirstOrDefault(t => t != null);
 			tk2dUIItem item = at == null ? null : at.GetComponent<tk2dUIItem>();
 			tk2dButton button = at == null ? null : at.GetComponent<tk2dButton>();
-			if (item == null && button == null) Console.WriteLine("tap " + word + ": nothing to tap there");
-			else if (item != null ? item.Click() : button.Click()) Console.WriteLine("tap " + word);
-			else Console.WriteLine("tap " + word + ": the touch does not reach it");
+			Console.WriteLine("tap " + word + (item == null && button == null ? ": nothing to tap there" : ""));
+			if ((item != null || button != null) && !(item != null ? item.Click() : button.Click())) Console.WriteLine("  the touch does not reach it");
 		}
 		else
 		{
