@@ -19,7 +19,8 @@ static class Program
 		Host.Reset();
 		SchoolService school = new SchoolService();
 		Exchange.WebServiceHttpHead = school.BaseAddress;
-		school.ChunkDelayMs = 40; // a video comes in over more than a second, as on a device, so that a download can be paused
+		// A video comes in over more than a second, as on a device, so that a download can be paused.
+		school.ChunkDelayMs = 40;
 		Console.WriteLine("data folder: " + Host.DataPath + ", school service: " + school.BaseAddress);
 		Scenes.Register();
 		Host.LoadLevel("first");
