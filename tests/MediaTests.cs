@@ -29,7 +29,7 @@ public class MediaTests
 	}
 
 	[Fact]
-	public void AnArticleOfTabOneOpensInTheWebViewAndBackClosesIt()
+	public void AnArticleOfTabOneOrFourOpensInTheWebViewAndBackClosesAndReleasesIt()
 	{
 		PageMainControl main = Scene.Launch(1);
 		GameObject page = main.page[0];
@@ -39,9 +39,22 @@ public class MediaTests
 		Assert.Equal(0, WebView(page).X);
 		Assert.True(page.transform.Find("htmlBox").gameObject.activeSelf);
 		Assert.Same(page, keyMonitor.getInstance().CurrentReceiver);
+		WebViewBehavior view = WebView(page);
 		Back();
-		Assert.Equal(Screen.width, WebView(page).X);
+		Assert.Equal(Screen.width, view.X);
+		Assert.True(WebView(page) == null);
 		Assert.False(page.transform.Find("htmlBox").gameObject.activeSelf);
+		Assert.Same(main.gameObject, keyMonitor.getInstance().CurrentReceiver);
+
+		Tab(main, 4);
+		GameObject lessons = main.page[3];
+		for (int i = 0; i < 2; i++)
+		{
+			Press(lessons.transform.Find("h1").gameObject);
+			Assert.Equal("file://" + Host.DataPath + "/data/p4/h1/main.html", WebView(lessons).Url);
+			Back();
+		}
+		Assert.True(WebView(lessons) == null);
 		Assert.Same(main.gameObject, keyMonitor.getInstance().CurrentReceiver);
 		Scene.NoErrors();
 	}
@@ -239,6 +252,8 @@ public class MediaTests
 			Assert.InRange(kept, 8192, SchoolService.VideoSize - 1);
 			Assert.Null(DownLoadManager.getInstance().getDownLoadObject(file));
 
+			// A file already at the lesson's path is replaced when the download finishes.
+			File.WriteAllBytes(file, new byte[1]);
 			school.ChunkDelayMs = 0;
 			Tap(tile.transform.Find("button").gameObject);
 			Until(() => Sprite(tile, "button") == "videos_del");

@@ -138,6 +138,17 @@ public class PracticeTests
 		Assert.Equal("exam_right", Sprite(page, "content/C/circle"));
 		Assert.Equal("exam_circle", Sprite(page, "content/B/circle"));
 		Assert.Empty(Exchange.K1_incorrect);
+
+		// An option chosen on question 5 without submitting does not stay chosen when its page takes question 8.
+		SwipeLeft(exam);
+		SwipeLeft(exam);
+		page = exam.scrollHMiddle;
+		Assert.StartsWith("第5题", Text(page, "content/question"));
+		Answer(exam, "A");
+		SwipeLeft(exam);
+		SwipeLeft(exam);
+		Assert.StartsWith("第8题", Text(page, "content/question"));
+		Assert.True(page.transform.Find("content/A").GetComponent<tk2dSlicedSprite>().color == page.GetComponent<Exam>().buttonUpColor);
 		Scene.NoErrors();
 	}
 
@@ -394,6 +405,19 @@ public class PracticeTests
 		Assert.Equal(0, pic.GetComponent<SpriteRenderer>().sortingOrder);
 		Assert.Same(exam.gameObject, keyMonitor.getInstance().CurrentReceiver);
 		Assert.False(exam.scrollHLeft.transform.Find("content/pic").GetComponent<tk2dUIItem>().Click());
+
+		// A tall picture zoomed past the screen's height pans with the finger.
+		pic.GetComponent<SpriteRenderer>().sprite = UnityEngine.Sprite.Create(new Texture2D(320, 640, TextureFormat.RGBA32, false), new Rect(0, 0, 320, 640), new Vector2(0.5f, 0.5f));
+		Tap(pic);
+		Input.SetTouches(new Touch { position = new Vector2(100, 480), deltaPosition = new Vector2(-35, 0), phase = TouchPhase.Moved },
+			new Touch { position = new Vector2(540, 480), deltaPosition = new Vector2(35, 0), phase = TouchPhase.Moved });
+		Host.Step();
+		Assert.Equal(2f, pic.transform.localScale.y, 3);
+		float y = pic.transform.localPosition.y;
+		Input.SetTouches(new Touch { deltaPosition = new Vector2(0, 20), phase = TouchPhase.Moved });
+		Host.Step();
+		Input.SetTouches();
+		Assert.Equal(y + 0.6f, pic.transform.localPosition.y, 3);
 		Scene.NoErrors();
 	}
 
@@ -439,8 +463,18 @@ public class PracticeTests
 		PanelExam exam = Practise(1, "b5");
 		string image = System.IO.Path.Combine(Host.DataPath, "exam.png");
 		System.IO.File.Copy(System.IO.Path.Combine(Host.ResourcesPath, "image/sign.bytes"), image);
-		GameObject.Find("ADControlInterface").SendMessage("onNativeAdChange_exam", "{\"exam\":[{\"imageUrl\":\"file://" + image
-			+ "\",\"iconUrl\":\"\",\"logo_leftUrl\":\"\",\"logo_rightUrl\":\"\",\"title\":\"考拉驾校夏季班\"}]}");
+		GameObject bridge = GameObject.Find("ADControlInterface");
+		string Ad(string title) => "{\"exam\":[{\"imageUrl\":\"file://" + image
+			+ "\",\"iconUrl\":\"\",\"logo_leftUrl\":\"\",\"logo_rightUrl\":\"\",\"title\":\"" + title + "\"}]}";
+		// The ads reload while a page's ad picture is still coming in; then a changed ad, pushed twice.
+		bridge.SendMessage("onNativeAdChange_exam", Ad("考拉驾校春季班"));
+		exam.native.GetComponent<NativeAdExam>().getImage();
+		bridge.SendMessage("onNativeAdChange_exam", "loading");
+		Host.Step();
+		bridge.SendMessage("onNativeAdChange_exam", Ad("考拉驾校春季班"));
+		bridge.SendMessage("onNativeAdChange_exam", Ad("考拉驾校夏季班"));
+		bridge.SendMessage("onNativeAdChange_exam", Ad("考拉驾校夏季班"));
+		Assert.Contains("exam same native json", Host.Log);
 		SwipeLeft(exam);
 		SwipeLeft(exam);
 		GameObject ahead = exam.scrollHRight;

@@ -99,6 +99,12 @@ public class SelectTests
 		TouchScreenKeyboard.Current.text = "sjz";
 		Host.Step();
 		Assert.Contains("s_石家庄", Host.Log);
+		Transform content = panel.transform.Find("content");
+		float y = content.localPosition.y;
+		TouchScreenKeyboard.Current.text = "huhehaote";
+		Host.Step();
+		Assert.Contains("h_呼和浩特", Host.Log);
+		Assert.NotEqual(y, content.localPosition.y);
 		TouchScreenKeyboard.Current.active = false;
 
 		Assert.True(letters.Find("b_北京").GetComponent<tk2dUIItem>().Click());
@@ -164,13 +170,23 @@ public class SelectTests
 		GameObject select = Launch();
 		string image = Path.Combine(Host.DataPath, "ad.png");
 		File.WriteAllBytes(image, Convert.FromBase64String(Png));
-		Bridge.SendMessage("onNativeAdChange_select", "{\"select\":[{\"imageUrl\":\"file://" + image + "\",\"iconUrl\":\"\",\"logo_leftUrl\":\"\","
-			+ "\"logo_rightUrl\":\"\",\"title\":\"考拉驾校报名立减200元\"},{\"imageUrl\":\"\",\"iconUrl\":\"\",\"logo_leftUrl\":\"\",\"logo_rightUrl\":\"\",\"title\":\"第二条\"}]}");
+		string Ad(string title) => "{\"select\":[{\"imageUrl\":\"file://" + image + "\",\"iconUrl\":\"\",\"logo_leftUrl\":\"\","
+			+ "\"logo_rightUrl\":\"\",\"title\":\"" + title + "\"},{\"imageUrl\":\"\",\"iconUrl\":\"\",\"logo_leftUrl\":\"\",\"logo_rightUrl\":\"\",\"title\":\"第二条\"}]}";
+		// The ads reload while the first picture is still coming in; then a changed ad.
+		Bridge.SendMessage("onNativeAdChange_select", Ad("考拉驾校暑期班"));
+		Bridge.SendMessage("onNativeAdChange_select", "loading");
+		Host.Step();
+		Bridge.SendMessage("onNativeAdChange_select", Ad("考拉驾校暑期班"));
+		Bridge.SendMessage("onNativeAdChange_select", Ad("考拉驾校报名立减200元"));
 		for (int i = 0; i < 300 && Text(select, "native/title") == ""; i++) Host.Step();
 		Assert.Equal("考拉驾校报名立减200元", Text(select, "native/title"));
 		Assert.Equal(300, select.Child("native/image").GetComponent<SpriteRenderer>().sprite.texture.width);
 		Assert.True(select.Child("native").GetComponent<MeshRenderer>().enabled);
 		Assert.Contains("currentActivity.showNativeAdReport(select, 0)", Host.AndroidCalls);
+		// The same ad pushed again keeps the card as it is.
+		Bridge.SendMessage("onNativeAdChange_select", Ad("考拉驾校报名立减200元"));
+		Assert.Equal("考拉驾校报名立减200元", Text(select, "native/title"));
+		Scene.NoErrors();
 	}
 
 	const string Png = "iVBORw0KGgoAAAANSUhEUgAAASwAAACWCAIAAADrOSKFAAABR0lEQVR42u3TMQ0AAAzDsPIn3aKY9tgQIiUFXkUCMCGYEDAhmBAwIZgQMCGYEDAhmBAwIZgQMCGYEDAhmBAwIZgQMCGYEDAhmBAwIZgQMCGYEDAhmBAwIZgQMCGYEDAhmBAwIZgQMCGYEDAhmBAwIZgQMCGYEDAhmBAwIZgQMCGYEDAhmBAwIZgQMCGYEDAhmBAwIZgQMCGYEDAhmBBMCJgQTAiYEEwImBBMCJgQTAiYEEwImBBMCJgQTAiYEEwImBBMCJgQTAiYEEwImBBMCJgQTAiYEEwImBBMCJgQTAiYEEwImBBMCJgQTAiYEEwImBBMCJgQTAiYEEwImBBMCJgQTAiYEEwImBBMCJgQTAiYEEwImBBMCJgQTAiYEEwIJgRMCCYETAgmBEwIJgRMCCYETAgmBEwIJgRMCCYETAgmBEwIJgSuDAUwZ2wf+WE6AAAAAElFTkSuQmCC";

@@ -418,6 +418,11 @@ namespace UnityEngine
 			routines.RemoveAll(r => r.name == methodName);
 		}
 
+		public void StopAllCoroutines()
+		{
+			routines.Clear();
+		}
+
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			invocations.Add(new Invocation { method = methodName, due = Host.time + time, repeat = repeatRate });

@@ -361,7 +361,7 @@ public class MyVideo : MonoBehaviour
 					
 					int width = video.GetComponent<MediaPlayerCtrl>().GetVideoWidth();		//视频
 					if(width != 640){// 如果视频宽度不是 640
-						video.transform.localScale = new Vector3(6.4f, 3.6f/(640f/width), 1);
+						video.transform.localScale = new Vector3(6.4f, 6.4f*video.GetComponent<MediaPlayerCtrl>().GetVideoHeight()/width, 1);
 						Debug.Log(video.transform.localScale.x +" "+ video.transform.localScale.y);
 					}
 				};

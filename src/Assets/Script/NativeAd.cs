@@ -85,6 +85,7 @@ public class NativeAd : MonoBehaviour {
 				}else{
 					if(saveJson.Equals(item.ToString()))return;							
 					refleshJson();
+					saveJson = item.ToString();
 				}
 				maxtIndex = item.Count-1;
 				for (int i = 0; i <=item.Count-1; i++) {
@@ -322,9 +323,7 @@ public class NativeAd : MonoBehaviour {
 	}
 	
 	public void destroy(){		
-		StopCoroutine("onGetLogoRight");
-		StopCoroutine("onGetLogoLeft");
-		StopCoroutine("onGetImage");						
+		StopAllCoroutines();						
 		timer.transform.DOKill();				
 		
 		ADControl.getInstance().removeGameObjectNative(this.gameObject,adtype);
@@ -359,9 +358,7 @@ public class NativeAd : MonoBehaviour {
 	}
 	
 	void refleshJson(){		
-		StopCoroutine("onGetLogoRight");
-		StopCoroutine("onGetLogoLeft");
-		StopCoroutine("onGetImage");			
+		StopAllCoroutines();			
 		timer.transform.DOKill();		
 		
 		if(list.Count>0){

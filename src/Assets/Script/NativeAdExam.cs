@@ -79,6 +79,7 @@ public class NativeAdExam : MonoBehaviour {
 					}
 					Debug.Log(adtype+" diff native json");
 					refleshJson();
+					saveJson = item.ToString();
 				}
 				maxtIndex = item.Count-1;				
 				for (int i = 0; i <=item.Count-1; i++) {
@@ -232,9 +233,7 @@ public class NativeAdExam : MonoBehaviour {
 	} 	
 	
 	public void destroy(){		
-		StopCoroutine("onGetLogoRight");
-		StopCoroutine("onGetLogoLeft");
-		StopCoroutine("onGetImage");								
+		StopAllCoroutines();								
 		ADControl.getInstance().removeGameObjectNative(this.gameObject,adtype);
 		if(list.Count>0){
 			for(int i=1;i<=list.Count;i++){
@@ -251,9 +250,7 @@ public class NativeAdExam : MonoBehaviour {
 	
 	void refleshJson(){		
 		refleshJsonTime+=1;
-		StopCoroutine("onGetLogoRight");
-		StopCoroutine("onGetLogoLeft");
-		StopCoroutine("onGetImage");							
+		StopAllCoroutines();							
 		if(list.Count>0){
 			for(int i=1;i<=list.Count;i++){
 				list[i-1].icon = null;

@@ -88,6 +88,7 @@ public class PageMain1 : MonoBehaviour
 	
 	private void onMoveOutDone(string state)
 	{
+		Destroy(GetComponent<WebViewBehavior>());
 		ADControl.getInstance().BannerIsShow = true;
 		LockScreen.getInstance().unlockAll();
 		htmlBox.SetActive(false);

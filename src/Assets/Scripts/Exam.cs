@@ -108,7 +108,7 @@ public class Exam : MonoBehaviour
 
   private void init(bool isReflesh)
   {
-    if (isFinish)
+    if (isFinish || selectList.Count > 0)
     {
       isFinish = false;
       for (int i = 0; i <= an.Length - 1; i++)

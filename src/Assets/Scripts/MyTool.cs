@@ -108,7 +108,8 @@ public class MyTool {
 
 		bool remove = false;
 
-		if(str.Length % lineLength == 0)
+		int lastLineLength = str.Length - str.LastIndexOf('\n') - 1;
+		if(lastLineLength > 0 && lastLineLength % lineLength == 0)
 		{
 			remove = true;
 		}

@@ -201,6 +201,7 @@ public class PageMain6 : MonoBehaviour {
 
 	void onMoveOutDone(string state)
 	{
+		Destroy (GetComponent<WebViewBehavior> ());
 		if (Exchange.isOutPage6ForPage1) {
 			Exchange.isOutPage6ForPage1 = false;
 			htmlBox.SetActive (false);

@@ -178,7 +178,7 @@ public class PointDownLoad : MonoBehaviour
             ns = null;
             fs = null;
 
-            File.Copy(fileTempName, fileName);
+            File.Copy(fileTempName, fileName, true);
             File.Delete(fileTempName);
             fileState = FileState.EXIST;
             
@@ -195,7 +195,7 @@ public class PointDownLoad : MonoBehaviour
 
             t.Abort();
         }
-        catch (WebException e)
+        catch (Exception e) when (!(e is ThreadAbortException))
         {
             Loom.DispatchToMainThread(()=>{
                 Debug.Log(e.Message);
@@ -286,7 +286,7 @@ public class PointDownLoad : MonoBehaviour
         ns = null;
         fs = null;
 
-        File.Copy(fileTempName, fileName);
+        File.Copy(fileTempName, fileName, true);
         File.Delete(fileTempName);
         fileState = FileState.EXIST;
         if (onDone != null)

@@ -177,6 +177,7 @@ public class PageMain4 : MonoBehaviour {
 	}
 	
 	private void onMoveOutDone(string state){
+		Destroy(GetComponent<WebViewBehavior>());
 		ADControl.getInstance().BannerIsShow = true;
 		LockScreen.getInstance().unlockAll();
 		keyMonitor.getInstance().CurrentReceiver = caller;

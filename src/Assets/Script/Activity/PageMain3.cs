@@ -173,6 +173,7 @@ public class PageMain3 : MonoBehaviour {
 	}
 	
 	private void onMoveOutDone(string state){
+		Destroy(GetComponent<WebViewBehavior>());
 		
 		ADControl.getInstance().BannerIsShow = true;
 

@@ -278,7 +278,7 @@ public class PanelLocation : MonoBehaviour {
 	void onInputTouch() {
 
 		foreach (KeyValuePair<GameObject, string> kvp in extra) {
-			kvp.Key.name = kvp.Value.Split('_')[0] + "_" +kvp.Value.Split('_')[2];
+			kvp.Key.name = kvp.Value.Split('_')[0] + "_" +kvp.Value.Split('_')[1];
 			kvp.Key.transform.Find("city").GetComponent<tk2dTextMesh>().text = kvp.Value.Split('_')[2];
 		}
 

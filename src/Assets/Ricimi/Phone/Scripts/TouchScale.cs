@@ -93,12 +93,12 @@ public class TouchScale : MonoBehaviour
                 }
                 else
                 {
-					if (positionV3.y - scaleV3.x * height / 2f < -9.6f * k - xiuzheng)
+					if (positionV3.y - scaleV3.x * height / 2f > -9.6f * k - xiuzheng)
                     {
 						positionV3.y = -xiuzheng - 9.6f * k + scaleV3.x * height / 2;
                     }
 
-					if (positionV3.y + scaleV3.x * height / 2 > -xiuzheng)
+					if (positionV3.y + scaleV3.x * height / 2 < -xiuzheng)
                     {
 						positionV3.y = -xiuzheng - scaleV3.x * height / 2;
                     }
@@ -181,12 +181,12 @@ public class TouchScale : MonoBehaviour
 				}
 				else
 				{
-					if (positionV3.y - scaleV3.x * height / 2f < -9.6f * k - xiuzheng)
+					if (positionV3.y - scaleV3.x * height / 2f > -9.6f * k - xiuzheng)
 					{
 						positionV3.y = -xiuzheng - 9.6f * k + scaleV3.x * height / 2;
 					}
 					
-					if (positionV3.y + scaleV3.x * height / 2 > -xiuzheng)
+					if (positionV3.y + scaleV3.x * height / 2 < -xiuzheng)
 					{
 						positionV3.y = -xiuzheng - scaleV3.x * height / 2;
 					}
