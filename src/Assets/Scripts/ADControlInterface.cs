@@ -262,7 +262,7 @@ public class ADControlInterface : MonoBehaviour {
 		}
 		
 		if (www.error == null) {
-			Texture2D t2d = (Texture2D)www.texture;
+			Texture2D t2d = www.texture;
 			ADControl.getInstance().Wts2D = t2d;
 			Sprite s = Sprite.Create(t2d,new Rect(0, 0, t2d.width, t2d.height),new Vector2(0.5f,0.5f));
 			ADControl.getInstance().WtsSprite = s;
@@ -332,7 +332,7 @@ public class ADControlInterface : MonoBehaviour {
 			}
 
 			if(www.error == null){
-				Texture2D t2d = (Texture2D)www.texture;
+				Texture2D t2d = www.texture;
 				ADControl.getInstance().Topic2D[i - 1] = t2d;
 				Sprite s = Sprite.Create(t2d,new Rect(0, 0, t2d.width, t2d.height),new Vector2(0.5f,0.5f));
 				ADControl.getInstance().TopicSprite[i - 1] = s;
@@ -379,7 +379,7 @@ public class ADControlInterface : MonoBehaviour {
 			}
 			
 			if(www.error == null){
-				Texture2D t2d = (Texture2D)www.texture;
+				Texture2D t2d = www.texture;
 				ADControl.getInstance().Page62D[i - 1] = t2d;
 				Sprite s = Sprite.Create(t2d,new Rect(0, 0, t2d.width, t2d.height),new Vector2(0.5f,0.5f));
 				ADControl.getInstance().Page6Sprite[i - 1] = s;
@@ -430,7 +430,7 @@ public class ADControlInterface : MonoBehaviour {
 			}
 			
 			if(www.error == null){
-				Texture2D t2d = (Texture2D)www.texture;
+				Texture2D t2d = www.texture;
 				ADControl.getInstance().Page12D[i - 1] = t2d;
 				Sprite s = Sprite.Create(t2d,new Rect(0, 0, t2d.width, t2d.height),new Vector2(0.5f,0.5f));
 				ADControl.getInstance().Page1Sprite[i - 1] = s;

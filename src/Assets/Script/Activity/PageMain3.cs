@@ -99,7 +99,7 @@ public class PageMain3 : MonoBehaviour {
 		LockScreen.getInstance().lockAll();
 		
 		if(webview == null){
-			webview = gameObject.AddComponent<WebViewBehavior>() as WebViewBehavior;
+			webview = gameObject.AddComponent<WebViewBehavior>();
 		}
 
 		Vector3 pos = Camera.main.WorldToScreenPoint(pTop.transform.position);

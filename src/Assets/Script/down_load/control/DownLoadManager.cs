@@ -28,7 +28,7 @@ public class DownLoadManager
 		if (list.ContainsKey (fileName)) {
 			return list [fileName];
 		}
-		PointDownLoad tmpPerLoad = (PointDownLoad)Itself.gameObject.AddComponent<PointDownLoad> ();
+		PointDownLoad tmpPerLoad = Itself.gameObject.AddComponent<PointDownLoad> ();
 		tmpPerLoad.downloadFile (url, fileName, fileTempName);
 		list.Add (fileName, tmpPerLoad);
 		return tmpPerLoad;
