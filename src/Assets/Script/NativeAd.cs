@@ -249,8 +249,8 @@ public class NativeAd : MonoBehaviour {
 			}else{
 				if(www.texture.width==8&&www.texture.height==8){
 					try{
-						WebP.Status aa  = new WebP.Status();
-						t2d = WebP.Texture2DExt.CreateTexture2DFromWebP( www.bytes, false, true , out aa, WebP.Texture2DExt.ScaleBy(1.0f));
+						WebP.Status status  = new WebP.Status();
+						t2d = WebP.Texture2DExt.CreateTexture2DFromWebP( www.bytes, false, true , out status, WebP.Texture2DExt.ScaleBy(1.0f));
 					}catch{
 						t2d = null;
 					}

@@ -174,8 +174,8 @@ public class NativeAdExam : MonoBehaviour {
 			Texture2D t2d = null;										
 			if(www.texture.width==8&&www.texture.height==8){
 				try{
-					WebP.Status aa  = new WebP.Status();
-					t2d = WebP.Texture2DExt.CreateTexture2DFromWebP( www.bytes, false, true , out aa, WebP.Texture2DExt.ScaleBy(1.0f));
+					WebP.Status status  = new WebP.Status();
+					t2d = WebP.Texture2DExt.CreateTexture2DFromWebP( www.bytes, false, true , out status, WebP.Texture2DExt.ScaleBy(1.0f));
 				}catch{
 					t2d = null;
 				}

@@ -613,8 +613,8 @@ public class Exam : MonoBehaviour
   private void onPicClick(tk2dUIItem uiitem)
   {
     Messenger.Broadcast<bool>("onScalePic", true);
-    GameObject scalePotonetsp = (GameObject)MonoBehaviour.Instantiate(touchScaleInstantiate);
-    scalePotonetsp.SendMessage("init", pic);
+    GameObject touchScale = (GameObject)MonoBehaviour.Instantiate(touchScaleInstantiate);
+    touchScale.SendMessage("init", pic);
   }
 
   private void onUpAn(tk2dUIItem uiitem)

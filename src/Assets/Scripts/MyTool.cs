@@ -182,9 +182,9 @@ public class MyTool {
         FileStream infil = new FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
         try
         {
-            byte[] bblobal = new byte[infil.Length];
-            infil.Read(bblobal, 0, (int)infil.Length);
-            return bblobal;
+            byte[] bytes = new byte[infil.Length];
+            infil.Read(bytes, 0, (int)infil.Length);
+            return bytes;
         }
         catch (Exception e)
         {

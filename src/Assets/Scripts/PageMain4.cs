@@ -137,8 +137,8 @@ public class PageMain4 : MonoBehaviour {
 		isVideo = true;
 		panel_video = (GameObject)Instantiate(panelVideoInstantiate);
 
-		int k5license = UserData.getInstance().LicenseTypes;
-		if(k5license == 1){
+		int licenseType = UserData.getInstance().LicenseTypes;
+		if(licenseType == 1){
 			panel_video.SendMessage("init",new object[]{pTop,buttonBack,buttonRole,
 				Application.persistentDataPath+"/data/p4/"+source.name+"/v.mp4",
 				Application.persistentDataPath+"/data/p4/"+source.name+"/main.html",
@@ -146,7 +146,7 @@ public class PageMain4 : MonoBehaviour {
 				Exchange.videoInfoDic["p4/"+source.name].video_downloadpath,
 				"slide"
 			});
-		}else if(k5license == 2){
+		}else if(licenseType == 2){
 			panel_video.SendMessage("init",new object[]{pTop,buttonBack,buttonRole,
 				Application.persistentDataPath+"/data/p4/t2/"+source.name+"/v.mp4",
 				Application.persistentDataPath+"/data/p4/t2/"+source.name+"/main.html",
@@ -154,7 +154,7 @@ public class PageMain4 : MonoBehaviour {
 				Exchange.videoInfoDic["p4_t2/"+source.name].video_downloadpath,
 				"slide"
 			});
-		}else if(k5license == 3){
+		}else if(licenseType == 3){
 			panel_video.SendMessage("init",new object[]{pTop,buttonBack,buttonRole,
 				Application.persistentDataPath+"/data/p4/t3/"+source.name+"/v.mp4",
 				Application.persistentDataPath+"/data/p4/t3/"+source.name+"/main.html",
@@ -249,8 +249,8 @@ public class PageMain4 : MonoBehaviour {
 
 
 	void onChangeLicenseTypes(){
-		int k5license = UserData.getInstance().LicenseTypes;
-		if(k5license == 1){
+		int licenseType = UserData.getInstance().LicenseTypes;
+		if(licenseType == 1){
 			//video按钮
 			for(int i=0;i<=8;i++){
 				videoButtons[i].SetActive(true);
@@ -262,7 +262,7 @@ public class PageMain4 : MonoBehaviour {
 			tDown.GetComponent<tk2dUIScrollableArea>().ContentLength = 11.1f;
 			tDown.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0f);
 			
-		}else if(k5license == 2){
+		}else if(licenseType == 2){
 			//video按钮
 			for(int i=0;i<=0;i++){
 				videoButtons[i].SetActive(true);
@@ -276,7 +276,7 @@ public class PageMain4 : MonoBehaviour {
 
 			tDown.GetComponent<tk2dUIScrollableArea>().ContentLength = 2;
 			tDown.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0f);
-		}else if(k5license == 3){
+		}else if(licenseType == 3){
 			//video按钮
 			for(int i=0;i<=1;i++){
 				videoButtons[i].SetActive(true);

@@ -110,10 +110,10 @@ public class PageMain5 : MonoBehaviour {
 			LockScreen.getInstance().lockAll();
 		}else if(soucre.name.Equals("b9")){
 			GameObject panelFav;
-			int k5license = UserData.getInstance().LicenseTypes;
-			if(k5license == 1){
+			int licenseType = UserData.getInstance().LicenseTypes;
+			if(licenseType == 1){
 				panelFav =  (GameObject)Instantiate(panelFavInstantiateL1);
-			}else if(k5license == 2){
+			}else if(licenseType == 2){
 				panelFav =  (GameObject)Instantiate(panelFavInstantiateL2);
 			}else{
 				panelFav =  (GameObject)Instantiate(panelFavInstantiateL3);
@@ -123,10 +123,10 @@ public class PageMain5 : MonoBehaviour {
 			LockScreen.getInstance().lockAll();
 		}else if(soucre.name.Equals("b8")){//  Incorrect
 			GameObject panelFav;
-			int k5license = UserData.getInstance().LicenseTypes;
-			if(k5license == 1){
+			int licenseType = UserData.getInstance().LicenseTypes;
+			if(licenseType == 1){
 				panelFav =  (GameObject)Instantiate(panelIncorrectInstantiateL1);
-			}else if(k5license == 2){
+			}else if(licenseType == 2){
 				panelFav =  (GameObject)Instantiate(panelIncorrectInstantiateL2);
 			}else{
 				panelFav =  (GameObject)Instantiate(panelIncorrectInstantiateL3);
@@ -142,10 +142,10 @@ public class PageMain5 : MonoBehaviour {
 			LockScreen.getInstance().lockAll();
 		}else if(soucre.name.Equals("b2")){
 			GameObject panelFav;
-			int k5license = UserData.getInstance().LicenseTypes;
-			if(k5license == 1){
+			int licenseType = UserData.getInstance().LicenseTypes;
+			if(licenseType == 1){
 				panelFav =  (GameObject)Instantiate(panelSpecialInstantiateL1);
-			}else if(k5license == 2){
+			}else if(licenseType == 2){
 				panelFav =  (GameObject)Instantiate(panelSpecialInstantiateL2);
 			}else{
 				panelFav =  (GameObject)Instantiate(panelSpecialInstantiateL3);

@@ -553,8 +553,8 @@ public class PanelExam : MonoBehaviour
 						Destroy (panelFav);
 				}
 				
-				GameObject panelList = (GameObject)Instantiate (panelSetInstantiate);
-				panelList.SendMessage ("init", gameObject);
+				GameObject panelSet = (GameObject)Instantiate (panelSetInstantiate);
+				panelSet.SendMessage ("init", gameObject);
 		}
 
 		void onNum ()
@@ -591,7 +591,7 @@ public class PanelExam : MonoBehaviour
 
 		}
 
-		void onDelete (int dtNum, int realNum, string chapterNum, string tppeNum)
+		void onDelete (int dtNum, int id, string chapterNum, string tppeNum)
 		{
 				if (type == 4) {
 						LockScreen.getInstance ().lockAll ();
@@ -601,8 +601,8 @@ public class PanelExam : MonoBehaviour
 						GameObject tempR = scrollHRight;
 						
 						if (currentPageNum == Exchange.special.Count) {
-								FavouriteList.Remove (realNum);
-								DataBaseControl.getInstance ().updateFavouriteData (realNum, kemu, dtNum, chapterNum, tppeNum, "del");
+								FavouriteList.Remove (id);
+								DataBaseControl.getInstance ().updateFavouriteData (id, kemu, dtNum, chapterNum, tppeNum, "del");
 								
 								if (Exchange.special.Count == 1) {
 										buttonFavourite.GetComponent<tk2dSprite> ().SetSprite ("exam_fav");
@@ -658,8 +658,8 @@ public class PanelExam : MonoBehaviour
 								
 								scrollHMiddle.transform.DOMoveY (-4.8f * UIadaptation.getXY ().y, 0.2f);
 						} else {
-								FavouriteList.Remove (realNum);
-								DataBaseControl.getInstance ().updateFavouriteData (realNum, kemu, dtNum, chapterNum, tppeNum, "del");
+								FavouriteList.Remove (id);
+								DataBaseControl.getInstance ().updateFavouriteData (id, kemu, dtNum, chapterNum, tppeNum, "del");
 						
 								Exchange.special.Remove (dtNum);
 								if (panelFav == null) {
@@ -725,8 +725,8 @@ public class PanelExam : MonoBehaviour
 						GameObject tempR = scrollHRight;
 						
 						if (currentPageNum == Exchange.special.Count) {
-								IncorrectList.Remove (realNum);
-								DataBaseControl.getInstance ().updateIncorrectData (realNum, kemu, dtNum, chapterNum, tppeNum, "del");
+								IncorrectList.Remove (id);
+								DataBaseControl.getInstance ().updateIncorrectData (id, kemu, dtNum, chapterNum, tppeNum, "del");
 								if (Exchange.special.Count == 1) {
 										onBack ();
 										return;
@@ -779,8 +779,8 @@ public class PanelExam : MonoBehaviour
 								
 								scrollHMiddle.transform.DOMoveY (-4.8f * UIadaptation.getXY ().y, 0.2f);
 						} else {
-								IncorrectList.Remove (realNum);
-								DataBaseControl.getInstance ().updateIncorrectData (realNum, kemu, dtNum, chapterNum, tppeNum, "del");
+								IncorrectList.Remove (id);
+								DataBaseControl.getInstance ().updateIncorrectData (id, kemu, dtNum, chapterNum, tppeNum, "del");
 								Exchange.special.Remove (dtNum);
 								if (panelFav == null) {
 										panelFav = (GameObject)Instantiate (panelFavInstantiate);

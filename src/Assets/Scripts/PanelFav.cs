@@ -73,15 +73,15 @@ public class PanelFav : MonoBehaviour
 
     void setChapter()
     {
-        int fc = UserData.getInstance().LicenseTypes;
-        string conn = DataBaseControl.DBPath;
-        DbAccess conns = new DbAccess("URI=file:" + conn);
+        int licenseType = UserData.getInstance().LicenseTypes;
+        string dbPath = DataBaseControl.DBPath;
+        DbAccess dbAccess = new DbAccess("URI=file:" + dbPath);
         for (int i=1;i <= buttonsChapter.Length;i++)
         {
             string count = "0";
             if(kemu == 1)
             {
-                object o = conns.ExecuteScalar("select count(*) from L" + fc + "_favourite where kemu=" + kemu + " and chapternum=" + i.ToString());
+                object o = dbAccess.ExecuteScalar("select count(*) from L" + licenseType + "_favourite where kemu=" + kemu + " and chapternum=" + i.ToString());
                 if (o == null)
                 { }
                 else
@@ -90,7 +90,7 @@ public class PanelFav : MonoBehaviour
             }
             else
             {
-                object o = conns.ExecuteScalar("select count(*) from L" + fc + "_favourite where kemu=" + kemu + " and chapternum='0" + i.ToString() + "'");
+                object o = dbAccess.ExecuteScalar("select count(*) from L" + licenseType + "_favourite where kemu=" + kemu + " and chapternum='0" + i.ToString() + "'");
                 if (o == null)
                 { }
                 else
@@ -113,13 +113,13 @@ public class PanelFav : MonoBehaviour
         {
         }
         else { 
-            if (fc == 1)
+            if (licenseType == 1)
             {
                 buttonOnly.SetActive(false);
             }
-            else if (fc == 2)
+            else if (licenseType == 2)
             {
-                object o = conns.ExecuteScalar("select count(*) from L" + fc + "_favourite where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
+                object o = dbAccess.ExecuteScalar("select count(*) from L" + licenseType + "_favourite where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
                 string onlycount = o.ToString();
                 o = null;
                 buttonOnly.transform.FindChild("t").GetComponent<tk2dTextMesh>().text = "货车专用知识";
@@ -127,15 +127,15 @@ public class PanelFav : MonoBehaviour
             }
             else
             {
-                object o = conns.ExecuteScalar("select count(*) from L" + fc + "_favourite where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
+                object o = dbAccess.ExecuteScalar("select count(*) from L" + licenseType + "_favourite where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
                 string onlycount = o.ToString();
                 o = null;
                 buttonOnly.transform.FindChild("t").GetComponent<tk2dTextMesh>().text = "客车专用知识";
                 buttonOnly.transform.FindChild("num").GetComponent<tk2dTextMesh>().text = onlycount;
             }
         }
-        conns.CloseSqlConnection();
-        conns = null;
+        dbAccess.CloseSqlConnection();
+        dbAccess = null;
     }
 
     void onBack()
@@ -248,12 +248,12 @@ public class PanelFav : MonoBehaviour
 
         buttonAll.transform.FindChild("num").GetComponent<tk2dTextMesh>().text = "0";
 
-        int fc = UserData.getInstance().LicenseTypes;
-        string conn = DataBaseControl.DBPath;
-        DbAccess conns = new DbAccess("URI=file:" + conn);
-        conns.ExecuteScalar("delete from L" + fc + "_favourite where kemu=" + kemu);
-        conns.CloseSqlConnection();
-        conns = null;
+        int licenseType = UserData.getInstance().LicenseTypes;
+        string dbPath = DataBaseControl.DBPath;
+        DbAccess dbAccess = new DbAccess("URI=file:" + dbPath);
+        dbAccess.ExecuteScalar("delete from L" + licenseType + "_favourite where kemu=" + kemu);
+        dbAccess.CloseSqlConnection();
+        dbAccess = null;
 
         if(kemu == 1)
         {
@@ -282,7 +282,7 @@ public class PanelFav : MonoBehaviour
             return;
         }
         LockScreen.getInstance().lockAll();
-        int fc = UserData.getInstance().LicenseTypes;
+        int licenseType = UserData.getInstance().LicenseTypes;
         if (source.gameObject.name.StartsWith("Chapter"))
         {
             int chapternum = int.Parse(source.gameObject.name.Substring(7));
@@ -292,23 +292,23 @@ public class PanelFav : MonoBehaviour
                 Exchange.special = null;
             }
             Exchange.special = new List<int>();
-            string conn = DataBaseControl.DBPath;
-            DbAccess conns = new DbAccess("URI=file:" + conn);
+            string dbPath = DataBaseControl.DBPath;
+            DbAccess dbAccess = new DbAccess("URI=file:" + dbPath);
             SqliteDataReader data;
             if (kemu == 1)
             {
                 if (chapternum != 0)
                 {
-                    data = conns.ExecuteQuery("select dtnum from L" + fc + "_favourite where kemu=" + kemu + " and chapternum=" + chapternum);
+                    data = dbAccess.ExecuteQuery("select dtnum from L" + licenseType + "_favourite where kemu=" + kemu + " and chapternum=" + chapternum);
                 }
                 else
                 {
-                    data = conns.ExecuteQuery("select dtnum from L" + fc + "_favourite where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
+                    data = dbAccess.ExecuteQuery("select dtnum from L" + licenseType + "_favourite where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
                 }
             }
             else
             {
-                data = conns.ExecuteQuery("select dtnum from L" + fc + "_favourite where kemu=" + kemu + " and chapternum='0" + chapternum + "'");
+                data = dbAccess.ExecuteQuery("select dtnum from L" + licenseType + "_favourite where kemu=" + kemu + " and chapternum='0" + chapternum + "'");
             }
             while (data.Read())
             {
@@ -316,8 +316,8 @@ public class PanelFav : MonoBehaviour
             }
             data.Close();
             data = null;
-            conns.CloseSqlConnection();
-            conns = null;
+            dbAccess.CloseSqlConnection();
+            dbAccess = null;
             GameObject panelExam = Instantiate(panelExamInstantiate) as GameObject;
             panelExam.SendMessage("initNew", new object[] { 4, kemu, panelList, gameObject });
         }
@@ -329,17 +329,17 @@ public class PanelFav : MonoBehaviour
                 Exchange.special = null;
             }
             Exchange.special = new List<int>();
-            string conn = DataBaseControl.DBPath;
-            DbAccess conns = new DbAccess("URI=file:" + conn);
-            SqliteDataReader data = conns.ExecuteQuery("select dtnum from L" + fc + "_favourite where kemu=" + kemu);
+            string dbPath = DataBaseControl.DBPath;
+            DbAccess dbAccess = new DbAccess("URI=file:" + dbPath);
+            SqliteDataReader data = dbAccess.ExecuteQuery("select dtnum from L" + licenseType + "_favourite where kemu=" + kemu);
             while (data.Read())
             {
                 Exchange.special.Add(int.Parse(data.GetString(data.GetOrdinal("dtnum"))));
             }
             data.Close();
             data = null;
-            conns.CloseSqlConnection();
-            conns = null;
+            dbAccess.CloseSqlConnection();
+            dbAccess = null;
             GameObject panelExam = Instantiate(panelExamInstantiate) as GameObject;
             panelExam.SendMessage("initNew", new object[] { 4, kemu, panelList, gameObject });
         }

@@ -84,15 +84,15 @@ public class PanelIncorrect : MonoBehaviour
 
     void setChapter()
     {
-        int fc = UserData.getInstance().LicenseTypes;
-        string conn = DataBaseControl.DBPath;
-        DbAccess conns = new DbAccess("URI=file:" + conn);
+        int licenseType = UserData.getInstance().LicenseTypes;
+        string dbPath = DataBaseControl.DBPath;
+        DbAccess dbAccess = new DbAccess("URI=file:" + dbPath);
         for (int i = 1; i <= buttonsChapter.Length; i++)
         {
             string count = "0";
             if (kemu == 1)
             {
-                object o = conns.ExecuteScalar("select count(*) from L" + fc + "_incorrect where kemu=" + kemu + " and chapternum=" + i);
+                object o = dbAccess.ExecuteScalar("select count(*) from L" + licenseType + "_incorrect where kemu=" + kemu + " and chapternum=" + i);
                 if (o == null)
                 { }
                 else
@@ -101,7 +101,7 @@ public class PanelIncorrect : MonoBehaviour
             }
             else
             {
-                object o = conns.ExecuteScalar("select count(*) from L" + fc + "_incorrect where kemu=" + kemu + " and chapternum='0" + i + "'");
+                object o = dbAccess.ExecuteScalar("select count(*) from L" + licenseType + "_incorrect where kemu=" + kemu + " and chapternum='0" + i + "'");
                 if (o == null)
                 { }
                 else
@@ -126,14 +126,14 @@ public class PanelIncorrect : MonoBehaviour
         }
         else
         {
-            if (fc == 1)
+            if (licenseType == 1)
             {
                 buttonOnly.SetActive(false);
                 buttonSwitch.transform.localPosition = buttonOnly.transform.localPosition;
             }
-            else if (fc == 2)
+            else if (licenseType == 2)
             {
-                object o = conns.ExecuteScalar("select count(*) from L" + fc + "_incorrect where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
+                object o = dbAccess.ExecuteScalar("select count(*) from L" + licenseType + "_incorrect where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
                 string onlycount = o.ToString();
                 o = null;
                 buttonOnly.transform.FindChild("t").GetComponent<tk2dTextMesh>().text = "货车专用知识";
@@ -141,15 +141,15 @@ public class PanelIncorrect : MonoBehaviour
             }
             else
             {
-                object o = conns.ExecuteScalar("select count(*) from L" + fc + "_incorrect where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
+                object o = dbAccess.ExecuteScalar("select count(*) from L" + licenseType + "_incorrect where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
                 string onlycount = o.ToString();
                 o = null;
                 buttonOnly.transform.FindChild("t").GetComponent<tk2dTextMesh>().text = "客车专用知识";
                 buttonOnly.transform.FindChild("num").GetComponent<tk2dTextMesh>().text = onlycount;
             }
         }
-        conns.CloseSqlConnection();
-        conns = null;
+        dbAccess.CloseSqlConnection();
+        dbAccess = null;
     }
 
     void onBack()
@@ -276,12 +276,12 @@ public class PanelIncorrect : MonoBehaviour
 
         buttonAll.transform.FindChild("num").GetComponent<tk2dTextMesh>().text = "0";
 
-        int fc = UserData.getInstance().LicenseTypes;
-        string conn = DataBaseControl.DBPath;
-        DbAccess conns = new DbAccess("URI=file:" + conn);
-        conns.ExecuteScalar("delete from L" + fc + "_incorrect where kemu=" + kemu);
-        conns.CloseSqlConnection();
-        conns = null;
+        int licenseType = UserData.getInstance().LicenseTypes;
+        string dbPath = DataBaseControl.DBPath;
+        DbAccess dbAccess = new DbAccess("URI=file:" + dbPath);
+        dbAccess.ExecuteScalar("delete from L" + licenseType + "_incorrect where kemu=" + kemu);
+        dbAccess.CloseSqlConnection();
+        dbAccess = null;
 
         if (kemu == 1)
         {
@@ -310,7 +310,7 @@ public class PanelIncorrect : MonoBehaviour
             return;
         }
         LockScreen.getInstance().lockAll();
-        int fc = UserData.getInstance().LicenseTypes;
+        int licenseType = UserData.getInstance().LicenseTypes;
         if (source.gameObject.name.StartsWith("Chapter"))
         {
             int chapternum = int.Parse(source.gameObject.name.Substring(7));
@@ -320,23 +320,23 @@ public class PanelIncorrect : MonoBehaviour
                 Exchange.special = null;
             }
             Exchange.special = new List<int>();
-            string conn = DataBaseControl.DBPath;
-            DbAccess conns = new DbAccess("URI=file:" + conn);
+            string dbPath = DataBaseControl.DBPath;
+            DbAccess dbAccess = new DbAccess("URI=file:" + dbPath);
             SqliteDataReader data;
             if (kemu == 1)
             {
                 if (chapternum != 0)
                 {
-                    data = conns.ExecuteQuery("select dtnum from L" + fc + "_incorrect where kemu=" + kemu + " and chapternum=" + chapternum);
+                    data = dbAccess.ExecuteQuery("select dtnum from L" + licenseType + "_incorrect where kemu=" + kemu + " and chapternum=" + chapternum);
                 }
                 else
                 {
-                    data = conns.ExecuteQuery("select dtnum from L" + fc + "_incorrect where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
+                    data = dbAccess.ExecuteQuery("select dtnum from L" + licenseType + "_incorrect where kemu=" + kemu + " and chapternum not in (1,2,3,4)");
                 }
             }
             else
             {
-                data = conns.ExecuteQuery("select dtnum from L" + fc + "_incorrect where kemu=" + kemu + " and chapternum='0" + chapternum + "'");
+                data = dbAccess.ExecuteQuery("select dtnum from L" + licenseType + "_incorrect where kemu=" + kemu + " and chapternum='0" + chapternum + "'");
             }
             while (data.Read())
             {
@@ -344,8 +344,8 @@ public class PanelIncorrect : MonoBehaviour
             }
             data.Close();
             data = null;
-            conns.CloseSqlConnection();
-            conns = null;
+            dbAccess.CloseSqlConnection();
+            dbAccess = null;
             GameObject panelExam = Instantiate(panelExamInstantiate) as GameObject;
             panelExam.SendMessage("initNew", new object[] { 5, kemu, panelList, gameObject });
         }
@@ -357,17 +357,17 @@ public class PanelIncorrect : MonoBehaviour
                 Exchange.special = null;
             }
             Exchange.special = new List<int>();
-            string conn = DataBaseControl.DBPath;
-            DbAccess conns = new DbAccess("URI=file:" + conn);
-            SqliteDataReader data = conns.ExecuteQuery("select dtnum from L" + fc + "_incorrect where kemu=" + kemu);
+            string dbPath = DataBaseControl.DBPath;
+            DbAccess dbAccess = new DbAccess("URI=file:" + dbPath);
+            SqliteDataReader data = dbAccess.ExecuteQuery("select dtnum from L" + licenseType + "_incorrect where kemu=" + kemu);
             while (data.Read())
             {
                 Exchange.special.Add(int.Parse(data.GetString(data.GetOrdinal("dtnum"))));
             }
             data.Close();
             data = null;
-            conns.CloseSqlConnection();
-            conns = null;
+            dbAccess.CloseSqlConnection();
+            dbAccess = null;
             GameObject panelExam = Instantiate(panelExamInstantiate) as GameObject;
             panelExam.SendMessage("initNew", new object[] { 5, kemu, panelList, gameObject });
         }

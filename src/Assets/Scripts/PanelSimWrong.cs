@@ -211,7 +211,7 @@ public class PanelSimWrong : MonoBehaviour {
 
 		int num=0;
 		DataRow thisQuestion=DT.Rows[list[currentPageNum-1].RealNum-1];
-		int totalID=list[currentPageNum-1].RealNum;
+		int realNum=list[currentPageNum-1].RealNum;
 		num=int.Parse(thisQuestion["ID"].ToString());
 		string chapterid = thisQuestion["chapterid"].ToString();
 		string strtpe = thisQuestion["strtppe"].ToString();
@@ -221,7 +221,7 @@ public class PanelSimWrong : MonoBehaviour {
 			buttonFavourite.GetComponent<tk2dSprite>().SetSprite("exam_fav");
 			FavouriteList.Remove(num);
 			//remove database
-			DataBaseControl.getInstance().updateFavouriteData(num,kemu,totalID,chapterid,strtpe,"del");
+			DataBaseControl.getInstance().updateFavouriteData(num,kemu,realNum,chapterid,strtpe,"del");
 			if(panelFav==null){
 				panelFav=Instantiate(panelFavInstantiate) as GameObject;
 			}
@@ -234,7 +234,7 @@ public class PanelSimWrong : MonoBehaviour {
 			buttonFavourite.GetComponent<tk2dSprite>().SetSprite("exam_fav_selected");
 			FavouriteList.Add(num);
 			//add database
-			DataBaseControl.getInstance().updateFavouriteData(num,kemu,totalID,chapterid,strtpe,"add");
+			DataBaseControl.getInstance().updateFavouriteData(num,kemu,realNum,chapterid,strtpe,"add");
 			if(panelFav==null){
 				panelFav=Instantiate(panelFavInstantiate) as GameObject;
 			}

@@ -151,14 +151,14 @@ public class PanelSpecial : MonoBehaviour {
 				for (int i = 1; i <= buttonsChapter.Length; i++) {
 						if (kemu == 1) {
 								object objCount = dbAccess.ExecuteScalar ("select count(*) from web_note where licenseType like " + typesCondition + " and kemu=" + kemu.ToString () + " and chapterid=" + i.ToString ());
-								string count_ = objCount.ToString ();
+								string count = objCount.ToString ();
 								objCount = null;
-								buttonsChapter [i - 1].transform.FindChild ("num").GetComponent<tk2dTextMesh> ().text = count_ + "题";
+								buttonsChapter [i - 1].transform.FindChild ("num").GetComponent<tk2dTextMesh> ().text = count + "题";
 						} else {
 								object objCount = dbAccess.ExecuteScalar ("select count(*) from web_note where licenseType like " + typesCondition + " and kemu=" + kemu.ToString () + " and strtppe='0" + i.ToString () + "'");
-								string count_ = objCount.ToString ();
+								string count = objCount.ToString ();
 								objCount = null;
-								buttonsChapter [i - 1].transform.FindChild ("num").GetComponent<tk2dTextMesh> ().text = count_ + "题";
+								buttonsChapter [i - 1].transform.FindChild ("num").GetComponent<tk2dTextMesh> ().text = count + "题";
 						}
 				}
 
@@ -278,9 +278,9 @@ public class PanelSpecial : MonoBehaviour {
 						if (!chapterNum.Equals ("0")) {
 								for (int i = 1; i <= Exchange.DT1.Rows.Count; i++) {
 										DataRow dr = Exchange.DT1.Rows [i - 1];
-										string inte = dr ["chapterid"].ToString ();
+										string value = dr ["chapterid"].ToString ();
 					
-										if (inte.Equals (chapterNum)) {
+										if (value.Equals (chapterNum)) {
 												Exchange.special.Add (i);
 										}
 								}
@@ -300,9 +300,9 @@ public class PanelSpecial : MonoBehaviour {
 								for (int i = 1; i <= Exchange.DT1.Rows.Count; i++) {
 					
 										DataRow dr = Exchange.DT1.Rows [i - 1];
-										string inte = dr ["licenseType"].ToString ();
+										string value = dr ["licenseType"].ToString ();
 
-										if (inte.Equals (typesCondition) || inte.Equals (typesConditionNo)) {
+										if (value.Equals (typesCondition) || value.Equals (typesConditionNo)) {
 												Exchange.special.Add (i);
 										}
 								}
@@ -310,9 +310,9 @@ public class PanelSpecial : MonoBehaviour {
 				} else {
 						for (int i = 1; i <= Exchange.DT4.Rows.Count; i++) {
 								DataRow dr = Exchange.DT4.Rows [i - 1];
-								string inte = dr ["strtppe"].ToString ();
+								string value = dr ["strtppe"].ToString ();
 
-								if (inte.Equals ("0" + chapterNum)) {
+								if (value.Equals ("0" + chapterNum)) {
 										Exchange.special.Add (i);
 								}
 						}

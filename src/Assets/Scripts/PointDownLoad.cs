@@ -144,8 +144,8 @@ public class PointDownLoad : MonoBehaviour
             }
             wr = request.GetResponse();
 
-            long lLeftLength = request.GetResponse().ContentLength + lStartPos;
-            fileLength = lLeftLength / 1024f / 1024f;
+            long countLength = request.GetResponse().ContentLength + lStartPos;
+            fileLength = countLength / 1024f / 1024f;
 
             ns = wr.GetResponseStream();
             int len = 8192;

@@ -146,7 +146,7 @@ public class UserData {
 	//获取记录的练习顺序 分组排序
 	public void SetValueSingle(int value,int kemu,Type t ,int licenseTypes = 0)
 	{
-		string flag = string.Empty;
+		string key = string.Empty;
 		int lt = licenseTypes;
 
 		if(licenseTypes == 0)
@@ -154,13 +154,13 @@ public class UserData {
 			lt = LicenseTypes;
 		}
 
-		flag = "K" + kemu + "_" + t + "_LT" + lt;
-		PlayerPrefs.SetInt(flag,value);
+		key = "K" + kemu + "_" + t + "_LT" + lt;
+		PlayerPrefs.SetInt(key,value);
 	}
 
 	public int GetValueSingle(int kemu,Type t,int licenseTypes = 0)
 	{
-		string flag = string.Empty;
+		string key = string.Empty;
 		int lt = licenseTypes;
 		
 		if(licenseTypes == 0)
@@ -168,13 +168,13 @@ public class UserData {
 			lt = LicenseTypes;
 		}
 		
-		flag = "K" + kemu + "_" + t + "_LT" + lt;
-		return PlayerPrefs.GetInt(flag, -1);
+		key = "K" + kemu + "_" + t + "_LT" + lt;
+		return PlayerPrefs.GetInt(key, -1);
 	}
 	//当前记录 公用 ZhuanXiang1 ZhuanXiang2 ZhuanXiang3
 	public void SetValueZhuanXiang(int value,int kemu,int index,int licenseTypes = 0)
 	{
-		string flag = string.Empty;
+		string key = string.Empty;
 		int lt = licenseTypes;
 		
 		if(licenseTypes == 0)
@@ -182,13 +182,13 @@ public class UserData {
 			lt = LicenseTypes;
 		}
 		
-		flag = "K" + kemu + "_" + Type.ZhuanXiang + index + "_LT" + lt;
-		PlayerPrefs.SetInt(flag,value);
+		key = "K" + kemu + "_" + Type.ZhuanXiang + index + "_LT" + lt;
+		PlayerPrefs.SetInt(key,value);
 	}
 	
 	public int GetValueZhuanXiang(int kemu,int index,int licenseTypes = 0)
 	{
-		string flag = string.Empty;
+		string key = string.Empty;
 		int lt = licenseTypes;
 		
 		if(licenseTypes == 0)
@@ -196,7 +196,7 @@ public class UserData {
 			lt = LicenseTypes;
 		}
 		
-		flag = "K" + kemu + "_" + Type.ZhuanXiang + index + "_LT" + lt;
-		return PlayerPrefs.GetInt(flag,-1);
+		key = "K" + kemu + "_" + Type.ZhuanXiang + index + "_LT" + lt;
+		return PlayerPrefs.GetInt(key,-1);
 	}
 }

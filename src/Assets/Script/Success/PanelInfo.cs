@@ -98,9 +98,9 @@ public class PanelInfo : MonoBehaviour {
 			}
 			
 			Vector3 screenPose = Camera.main.WorldToScreenPoint(pTop.transform.position);
-			int left = Screen.height - (int)screenPose.y;
+			int top = Screen.height - (int)screenPose.y;
 			
-			webview.SetMargins (0, left, 0, 0);
+			webview.SetMargins (0, top, 0, 0);
 			
 			webview.LoadURL("https://miniapp.example/0-private/VIVO/JXBD/");
 			webview.SetVisibility(true);
@@ -119,9 +119,9 @@ public class PanelInfo : MonoBehaviour {
 			}
 			
 			Vector3 screenPose = Camera.main.WorldToScreenPoint(pTop.transform.position);
-			int left = Screen.height - (int)screenPose.y;
+			int top = Screen.height - (int)screenPose.y;
 			
-			webview.SetMargins (0, left, 0, 0);
+			webview.SetMargins (0, top, 0, 0);
 			
 			webview.LoadURL("https://miniapp.example/0-service/");
 			webview.SetVisibility(true);
@@ -140,9 +140,9 @@ public class PanelInfo : MonoBehaviour {
 			}
 			
 			Vector3 screenPose = Camera.main.WorldToScreenPoint(pTop.transform.position);
-			int left = Screen.height - (int)screenPose.y;
+			int top = Screen.height - (int)screenPose.y;
 			
-			webview.SetMargins (0, left, 0, 0);
+			webview.SetMargins (0, top, 0, 0);
 			
 			webview.LoadURL("https://miniapp.example/0-PrivateSetting/VIVO/JXBD/");
 			webview.SetVisibility(true);

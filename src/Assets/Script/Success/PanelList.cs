@@ -272,18 +272,18 @@ public class PanelList : MonoBehaviour {
 			
 		}
 
-		int xx = 0;
+		int extraRow = 0;
 		
 		if (max % each == 0) {
-			xx = 0;
+			extraRow = 0;
 		} else {
-			xx = 1;
+			extraRow = 1;
 		}
 
 		if (UIadaptation.getXY().x <= UIadaptation.getXY().y) {
-			GetComponent<tk2dUIScrollableArea>().ContentLength = (max/each+xx)*heightSpace + Mathf.Abs(tileTopDown*1);
+			GetComponent<tk2dUIScrollableArea>().ContentLength = (max/each+extraRow)*heightSpace + Mathf.Abs(tileTopDown*1);
 		} else {
-			GetComponent<tk2dUIScrollableArea>().ContentLength = (max/each+xx)*heightSpace + Mathf.Abs(tileTopDown*1) + 4.8f*(1-UIadaptation.getOnly());
+			GetComponent<tk2dUIScrollableArea>().ContentLength = (max/each+extraRow)*heightSpace + Mathf.Abs(tileTopDown*1) + 4.8f*(1-UIadaptation.getOnly());
 		}
 
 		string s = list[currentNum-1].transform.FindChild("circle").GetComponent<tk2dSprite>().CurrentSprite.name;

@@ -84,9 +84,9 @@ public class DataBaseControl
 	}
 
 	//chapternum: 科目一是章节chapterid, 科目四是strtppe
-	private void updateList(string list, int id, int kemu, int dtNum, string chapterNum, string tppeNum, string op)
+	private void updateList(string tableSuffix, int id, int kemu, int dtNum, string chapterNum, string tppeNum, string op)
 	{
-		string table = "L" + UserData.getInstance().LicenseTypes + list;
+		string table = "L" + UserData.getInstance().LicenseTypes + tableSuffix;
 		if (op.Equals("add"))
 		{
 			string chapter = kemu == 1 ? chapterNum : tppeNum;

@@ -132,31 +132,31 @@ public class PanelLocation : MonoBehaviour {
 
 		for(int i = 0; i <= city.Count - 1; i++){
 
-			IDictionary<string, MyJson.IJsonNode> value3 = city[i].asDict();
+			IDictionary<string, MyJson.IJsonNode> cityNode = city[i].asDict();
 
-			string str = value3["alpha"].ToString().ToLower();
+			string str = cityNode["alpha"].ToString().ToLower();
 			if(list.ContainsKey(str)){
-				list[str].Add(value3["Name"].ToString());
+				list[str].Add(cityNode["Name"].ToString());
 
 				GameObject c = (GameObject)Instantiate(citiesInstantiate);
-				c.transform.FindChild("city").GetComponent<tk2dTextMesh>().text = value3["Name"].ToString();
+				c.transform.FindChild("city").GetComponent<tk2dTextMesh>().text = cityNode["Name"].ToString();
 				c.transform.parent = contentLetter.transform;
 				c.transform.localPosition = new Vector3(0, currentLetterPosY, 0);
 				currentLetterPosY -= 0.80f;
-				c.gameObject.name = str.ToLower() + "_" + value3["Name"].ToString();
+				c.gameObject.name = str.ToLower() + "_" + cityNode["Name"].ToString();
 				c.GetComponent<tk2dUIItem>().OnClickUIItem += onCity;
 
 				string strpy = string.Empty;
-				string cp = value3["Name"].ToString();
+				string cp = cityNode["Name"].ToString();
 				for(int k = 1; k <= cp.Length; k++){
 					strpy += Pinyin.GetPinyin(cp[k - 1])[0];
 				}
 				listpy[str].Add(strpy);
 
-				extra.Add(c, str.ToLower() + "_" + value3["Name"].ToString() + "_" + value3["Name2"].ToString());
+				extra.Add(c, str.ToLower() + "_" + cityNode["Name"].ToString() + "_" + cityNode["Name2"].ToString());
 			}else{
 				List<string> ls = new List<string>();
-				ls.Add(value3["Name"].ToString());
+				ls.Add(cityNode["Name"].ToString());
 
 				list.Add(str, ls);
 
@@ -168,15 +168,15 @@ public class PanelLocation : MonoBehaviour {
 				g.gameObject.name = str.ToUpper();
 
 				GameObject c = (GameObject)Instantiate(citiesInstantiate);
-				c.transform.FindChild("city").GetComponent<tk2dTextMesh>().text = value3["Name"].ToString();
+				c.transform.FindChild("city").GetComponent<tk2dTextMesh>().text = cityNode["Name"].ToString();
 				c.transform.parent = contentLetter.transform;
 				c.transform.localPosition = new Vector3(0, currentLetterPosY, 0);
 				currentLetterPosY -= 0.80f;
-				c.gameObject.name = str.ToLower() + "_" + value3["Name"].ToString();
+				c.gameObject.name = str.ToLower() + "_" + cityNode["Name"].ToString();
 				c.GetComponent<tk2dUIItem>().OnClickUIItem += onCity;
 
 				string strpy = string.Empty;
-				string cp = value3["Name"].ToString();
+				string cp = cityNode["Name"].ToString();
 				for(int k = 1; k <= cp.Length; k++){
 					strpy += Pinyin.GetPinyin(cp[k - 1])[0];
 				}
@@ -186,7 +186,7 @@ public class PanelLocation : MonoBehaviour {
 
 				listpy.Add(str, lspy);
 
-				extra.Add(c, str.ToLower() + "_" + value3["Name"].ToString() + "_" + value3["Name2"].ToString());
+				extra.Add(c, str.ToLower() + "_" + cityNode["Name"].ToString() + "_" + cityNode["Name2"].ToString());
 			}
 
 		}
@@ -226,16 +226,16 @@ public class PanelLocation : MonoBehaviour {
 
 	string onInput(string str) {
 
-		string name = Pinyin.GetPinyin(str).Replace(" ", string.Empty).ToLower();
-		if (name.Length == 0)
+		string pinyin = Pinyin.GetPinyin(str).Replace(" ", string.Empty).ToLower();
+		if (pinyin.Length == 0)
 			return string.Empty;
-		string letter = name.Substring(0, 1);
+		string letter = pinyin.Substring(0, 1);
 
 		if (list.ContainsKey (letter)) {
 			List<string> ls = list[letter];
 			
 			for(int i = 1; i <= ls.Count; i++){
-				if(Pinyin.GetPinyin(ls[i - 1]).Replace(" ", string.Empty).ToLower().Equals(name)){
+				if(Pinyin.GetPinyin(ls[i - 1]).Replace(" ", string.Empty).ToLower().Equals(pinyin)){
 					return letter + "_" + ls[i - 1];
 				}
 			}
@@ -243,7 +243,7 @@ public class PanelLocation : MonoBehaviour {
 			List<string> lspy = listpy[letter];
 			
 			for(int i = 1; i <= lspy.Count; i++){
-				if(lspy[i - 1].Equals(name)){
+				if(lspy[i - 1].Equals(pinyin)){
 					return letter + "_" + ls[i - 1];
 				}
 			}

@@ -39,7 +39,7 @@ public class TileVideo : MonoBehaviour
         defaultFileTime = _fileTime;
         downloadpath = _downloadpath;
         string tempPath = Application.persistentDataPath + "/" + path;
-        string tempTemp = Application.persistentDataPath + "/" + path.Substring(0,path.LastIndexOf(".")) + ".bin";
+        string binPath = Application.persistentDataPath + "/" + path.Substring(0,path.LastIndexOf(".")) + ".bin";
         fileInfo.text = defaultFileLength.ToString("f2") + "MB/" + defaultFileTime.ToString();
         if (File.Exists(tempPath))
         {
@@ -52,13 +52,13 @@ public class TileVideo : MonoBehaviour
             pointDownLoad = DownLoadManager.getInstance().getDownLoadObject(tempPath);
             if (pointDownLoad == null)
             {
-                if (File.Exists(tempTemp))
+                if (File.Exists(binPath))
                 {
                     fs = FileState.PAUSE;
                     buttonControl.GetComponent<tk2dSprite>().SetSprite("videos_continue");
                     progress.SetActive(true);
-                    FileInfo tempTempP = new FileInfo(tempTemp);
-                    float tempF = tempTempP.Length/1024.0f/1024.0f;
+                    FileInfo binFile = new FileInfo(binPath);
+                    float tempF = binFile.Length/1024.0f/1024.0f;
                     progressBarV2.x = tempF / defaultFileLength * progressLength;
                     progressBar.dimensions = progressBarV2;
                     downloadInfo.text = tempF.ToString("f2") + "MB/" + defaultFileLength.ToString("f2") + "MB";

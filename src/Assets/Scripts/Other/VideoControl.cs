@@ -13,7 +13,7 @@ public class VideoControl : MonoBehaviour
     public WebViewBehavior webview;
     public MyVideo myVideo;
     public GameObject tips;
-    private string debug;
+    private string closeMode;
     private bool isFromVideoDownload;
 
     // Use this for initialization
@@ -93,7 +93,7 @@ public class VideoControl : MonoBehaviour
             buttonBack.SetActive(false);
             buttonRole.SetActive(true);
         }
-        if (debug.Equals("slide"))
+        if (closeMode.Equals("slide"))
         {
             LockScreen.getInstance().lockAll();
             transform.DOLocalMoveX(6.4f * UIadaptation.getXY().x, Exchange.PageMoveTime).OnComplete(() =>
@@ -128,7 +128,7 @@ public class VideoControl : MonoBehaviour
         pTop = obs[0] as GameObject;
         buttonBack = obs[1] as GameObject;
         buttonRole = obs[2] as GameObject;
-        debug = obs[7] as string;
+        closeMode = obs[7] as string;
         myVideo.init(obs[3] as string, obs[5] as string,obs[6] as string, webview);
         setCurrentGO();
         transform.localPosition = new Vector3(6.4f, pTop.transform.position.y, -4.0f);
@@ -146,7 +146,7 @@ public class VideoControl : MonoBehaviour
         UIAdjustment();
         LockScreen.getInstance().lockAll();
         pTop = obs[0] as GameObject;
-        debug = obs[5] as string;
+        closeMode = obs[5] as string;
         myVideo.init(obs[1] as string, obs[3] as string,obs[4] as string,webview);
         setCurrentGO();
         transform.localPosition = new Vector3(6.4f, pTop.transform.position.y, -4.0f);

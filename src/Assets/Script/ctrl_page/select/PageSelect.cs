@@ -10,7 +10,7 @@ public class PageSelect : MonoBehaviour {
 	public GameObject contentUp;
 	public GameObject contentDown;
 	public GameObject text;
-	private int t=0;
+	private int licenseType=0;
 	public GameObject bg;
 	public GameObject small;
 	public GameObject t1;
@@ -104,7 +104,7 @@ public class PageSelect : MonoBehaviour {
 		string day = System.DateTime.Now.Day.ToString();
 		text.GetComponent<tk2dTextMesh> ().text = "题库更新日期:"+year+"年"+month+"月"+day+"日";
 		int lt = PlayerPrefs.GetInt ("LicenseTypes", 0);
-		t = lt;
+		licenseType = lt;
 		if (lt == 1) {
 			b1.GetComponent<tk2dButton>().setPressColor(true);
 			b1.transform.FindChild("select").GetComponent<MeshRenderer>().enabled = true;
@@ -125,7 +125,7 @@ public class PageSelect : MonoBehaviour {
 			b1.transform.FindChild("select").GetComponent<MeshRenderer>().enabled = true;
 			b2.transform.FindChild("select").GetComponent<MeshRenderer>().enabled = false;
 			b3.transform.FindChild("select").GetComponent<MeshRenderer>().enabled = false;
-			t = 1;
+			licenseType = 1;
 			PlayerPrefs.SetInt ("LicenseTypes", 1);
 			PlayerPrefs.SetString("LocationCity","全国通用");
 		}
@@ -295,7 +295,7 @@ public class PageSelect : MonoBehaviour {
 		b1.GetComponent<tk2dButton> ().setPressColor (true);
 		b2.GetComponent<tk2dButton> ().setPressColor (false);
 		b3.GetComponent<tk2dButton> ().setPressColor (false);
-		t = 1;
+		licenseType = 1;
 		b1.transform.FindChild ("select").GetComponent<MeshRenderer>().enabled = true;
 		b2.transform.FindChild ("select").GetComponent<MeshRenderer>().enabled = false;
 		b3.transform.FindChild ("select").GetComponent<MeshRenderer>().enabled = false;
@@ -305,7 +305,7 @@ public class PageSelect : MonoBehaviour {
 		b1.GetComponent<tk2dButton> ().setPressColor (false);
 		b2.GetComponent<tk2dButton> ().setPressColor (true);
 		b3.GetComponent<tk2dButton> ().setPressColor (false);
-		t = 2;
+		licenseType = 2;
 		b1.transform.FindChild ("select").GetComponent<MeshRenderer>().enabled = false;
 		b2.transform.FindChild ("select").GetComponent<MeshRenderer>().enabled = true;
 		b3.transform.FindChild ("select").GetComponent<MeshRenderer>().enabled = false;
@@ -315,14 +315,14 @@ public class PageSelect : MonoBehaviour {
 		b1.GetComponent<tk2dButton> ().setPressColor (false);
 		b2.GetComponent<tk2dButton> ().setPressColor (false);
 		b3.GetComponent<tk2dButton> ().setPressColor (true);
-		t = 3;
+		licenseType = 3;
 		b1.transform.FindChild ("select").GetComponent<MeshRenderer>().enabled = false;
 		b2.transform.FindChild ("select").GetComponent<MeshRenderer>().enabled = false;
 		b3.transform.FindChild ("select").GetComponent<MeshRenderer>().enabled = true;
 	}
 	
 	void onButtonGO(){
-		if (t == 0) {
+		if (licenseType == 0) {
 			return;
 		}
 		if (city.GetComponent<tk2dTextMesh>().text.Equals("请选择城市")) {
@@ -344,15 +344,15 @@ public class PageSelect : MonoBehaviour {
 			}
 		}
 
-		count1=calculateDataNum(t, 1).ToString();
-		count4=calculateDataNum(t, 4).ToString();
+		count1=calculateDataNum(licenseType, 1).ToString();
+		count4=calculateDataNum(licenseType, 4).ToString();
 		
 		t1.GetComponent<tk2dTextMesh> ().maxChars=32;
-		if (t == 1) {
+		if (licenseType == 1) {
 			t1.GetComponent<tk2dTextMesh>().text = "您选择的题库是:  " + city.GetComponent<tk2dTextMesh>().text + "  小车";
-		} else if (t == 2) {
+		} else if (licenseType == 2) {
 			t1.GetComponent<tk2dTextMesh>().text = "您选择的题库是:  " + city.GetComponent<tk2dTextMesh>().text + "  货车";
-		} else if(t == 3) {
+		} else if(licenseType == 3) {
 			t1.GetComponent<tk2dTextMesh>().text = "您选择的题库是:  " + city.GetComponent<tk2dTextMesh>().text + "  客车";
 		}
 		
@@ -371,9 +371,9 @@ public class PageSelect : MonoBehaviour {
 	void onButtonIN(){
 		PlayerPrefs.SetString("LocationCity",city.GetComponent<tk2dTextMesh>().text);
 		if (!isReSelect) {
-			loadDBTable(t, 1);		//加载配置对应的题库
-			loadDBTable(t, 4);
-			UserData.getInstance().LicenseTypes = t;
+			loadDBTable(licenseType, 1);		//加载配置对应的题库
+			loadDBTable(licenseType, 4);
+			UserData.getInstance().LicenseTypes = licenseType;
 			AndroidTools.DataReaderFillDatatable(sqReaderKemu1,Exchange.DT1);
 			AndroidTools.DataReaderFillDatatable(sqReaderKemu4,Exchange.DT4);
 			unLoadDBTable();	//卸载题库
@@ -383,7 +383,7 @@ public class PageSelect : MonoBehaviour {
 			ADControl.getInstance().removeGameObjectLocation(this.gameObject);
 			Application.LoadLevel ("pageMain");
 		} else {
-			if (UserData.getInstance().LicenseTypes == t) {
+			if (UserData.getInstance().LicenseTypes == licenseType) {
 				native.GetComponent<NativeAd>().destroy();
 				caller.SendMessage("onRight");
 				LockScreen.getInstance().lockAll();
@@ -399,7 +399,7 @@ public class PageSelect : MonoBehaviour {
 					db.CloseSqlConnection();
 					db=null;
 				}
-				UserData.getInstance().LicenseTypes = t;
+				UserData.getInstance().LicenseTypes = licenseType;
 				Exchange.DT1.Clear ();
 				Exchange.DT1 = null;
 				Exchange.DT4.Clear ();
@@ -423,7 +423,7 @@ public class PageSelect : MonoBehaviour {
 				Exchange.K1_suiji_index = -1;
 				Exchange.K4_suiji_index = -1;
 
-				LoadData.Load (t);
+				LoadData.Load (licenseType);
 				caller.SendMessage ("onRight");
 				Messenger.Broadcast("changeLicenseTypes");
 				LockScreen.getInstance ().lockAll ();

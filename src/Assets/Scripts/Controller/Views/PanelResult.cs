@@ -158,24 +158,24 @@ public class PanelResult : MonoBehaviour {
             string startNum = source.gameObject.name.Split('|')[1];
             string detail = list[int.Parse(id)];
 
-            string[] array1 = detail.Split('|');
-            string[] array2;
-            int[] result = new int[array1.Length];
+            string[] entries = detail.Split('|');
+            string[] pair;
+            int[] result = new int[entries.Length];
             if (Exchange.review != null)
             {
                 Exchange.review.Clear();
                 Exchange.review = null;
             }
             Exchange.review = new List<string>();
-            for (int i = 1; i <= array1.Length; i++)
+            for (int i = 1; i <= entries.Length; i++)
             {
-                array2 = null;
-                array2 = array1[i - 1].Split(':');
-                Exchange.review.Add(array2[1]);
-                result[i - 1] = int.Parse(array2[0]);
+                pair = null;
+                pair = entries[i - 1].Split(':');
+                Exchange.review.Add(pair[1]);
+                result[i - 1] = int.Parse(pair[0]);
             }
-            array1 = null;
-            array2 = null;
+            entries = null;
+            pair = null;
             GameObject panel = (GameObject)GameObject.Instantiate(panelReviewInstantiate);
             panel.SendMessage("init", new object[] { kemu,int.Parse(startNum),int.Parse(id),result,panelList,this.gameObject});
             LockScreen.getInstance().lockAll();

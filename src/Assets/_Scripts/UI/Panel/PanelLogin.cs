@@ -314,12 +314,12 @@ public class PanelLogin : MonoBehaviour {
 				tile.transform.parent =panelSchool.GetComponent<tk2dUIScrollableArea>().contentContainer.transform;
 				tile.transform.localPosition = new Vector3 (0, -1*(tileHeigth)/2 - i * tileHeigth, 0);
 				tile.transform.localScale = new Vector3 (1, 1, 1);
-				IDictionary<string,IJsonNode> MyJsonInfo =  arr [i].asDict ();
-				tile.name = MyJsonInfo ["JXID"].ToString ();
-				tile.transform.FindChild("t").GetComponent<tk2dTextMesh>().text =MyJsonInfo ["JXNAME"].ToString ();
-				schollTileName.Add (MyJsonInfo ["JXNAME"].ToString ());
+				IDictionary<string,IJsonNode> school =  arr [i].asDict ();
+				tile.name = school ["JXID"].ToString ();
+				tile.transform.FindChild("t").GetComponent<tk2dTextMesh>().text =school ["JXNAME"].ToString ();
+				schollTileName.Add (school ["JXNAME"].ToString ());
 				schoolTileAll.Add(i,tile);
-				MyJsonInfo=null;
+				school=null;
 			}
 			panelSchool.GetComponent<tk2dUIScrollableArea>().ContentLength = tileHeigth*arr.Count;
 			arr.Clear();arr =null;

@@ -177,47 +177,47 @@ public class PanelPractice : MonoBehaviour {
 	void createListType(){
 		if (kemu == 1) {
 			if (Exchange.K1_arrayInt==null) {
-				int index=UserData.getInstance().GetValueSingle(1,UserData.Type.SuiJi,0);
-				if(index ==-1){
-					index =0;
+				int suijiIndex=UserData.getInstance().GetValueSingle(1,UserData.Type.SuiJi,0);
+				if(suijiIndex ==-1){
+					suijiIndex =0;
 				}
-				int xx=Exchange.DT1.Rows.Count;
-				List<int> arrayTemp =new List<int>();
-				Exchange.K1_arrayInt=new int[xx];
-				for(int i=1;i<=xx;i++){
-					arrayTemp.Add(i);
+				int rows=Exchange.DT1.Rows.Count;
+				List<int> pool =new List<int>();
+				Exchange.K1_arrayInt=new int[rows];
+				for(int i=1;i<=rows;i++){
+					pool.Add(i);
 				}
-				for(int i=1;i<=xx;i++){
-					int index1=Random.Range(0,arrayTemp.Count);
-					Exchange.K1_arrayInt[i-1]=arrayTemp[index1];
-					if(arrayTemp[index1]==index){
+				for(int i=1;i<=rows;i++){
+					int index=Random.Range(0,pool.Count);
+					Exchange.K1_arrayInt[i-1]=pool[index];
+					if(pool[index]==suijiIndex){
 						Exchange.K1_suiji_index=i-1;
 					}
-					arrayTemp.RemoveAt(index1);
+					pool.RemoveAt(index);
 				}
-				arrayTemp.Clear();arrayTemp=null;
+				pool.Clear();pool=null;
 			}
 		}else{
 			if (Exchange.K4_arrayInt==null) {
-				int index=UserData.getInstance().GetValueSingle(4,UserData.Type.SuiJi,0);
-				if(index ==-1){
-					index =0;
+				int suijiIndex=UserData.getInstance().GetValueSingle(4,UserData.Type.SuiJi,0);
+				if(suijiIndex ==-1){
+					suijiIndex =0;
 				}
-				int xx=Exchange.DT4.Rows.Count;
-				List<int> arrayTemp =new List<int>();
-				Exchange.K4_arrayInt=new int[xx];
-				for(int i=1;i<=xx;i++){
-					arrayTemp.Add(i);
+				int rows=Exchange.DT4.Rows.Count;
+				List<int> pool =new List<int>();
+				Exchange.K4_arrayInt=new int[rows];
+				for(int i=1;i<=rows;i++){
+					pool.Add(i);
 				}
-				for(int i=1;i<=xx;i++){
-					int index1=Random.Range(0,arrayTemp.Count);
-					Exchange.K4_arrayInt[i-1]=arrayTemp[index1];
-					if(arrayTemp[index1]==index){
+				for(int i=1;i<=rows;i++){
+					int index=Random.Range(0,pool.Count);
+					Exchange.K4_arrayInt[i-1]=pool[index];
+					if(pool[index]==suijiIndex){
 						Exchange.K4_suiji_index=i-1;
 					}
-					arrayTemp.RemoveAt(index1);
+					pool.RemoveAt(index);
 				}
-				arrayTemp.Clear();arrayTemp=null;
+				pool.Clear();pool=null;
 			}
 		}
 	}
