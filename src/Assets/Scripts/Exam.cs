@@ -183,10 +183,9 @@ public class Exam : MonoBehaviour
           continue;
         }
 
-        string[] states;
-        states = value.Split('|');
+        string[] states = value.Split('|');
 
-        if ((int)Enum.Parse(typeof(SaveState.Answer), states[0]) == 0)
+        if ((SaveState.Answer)Enum.Parse(typeof(SaveState.Answer), states[0]) == SaveState.Answer.Right)
         {
           an[i].transform.FindChild("circle").GetComponent<tk2dSprite>().SetSprite("exam_right" + nightStr);
           an[i].transform.FindChild("circle").GetComponent<tk2dSprite>().SortingOrder = 15;
@@ -199,7 +198,7 @@ public class Exam : MonoBehaviour
           an[i].transform.FindChild("q").GetComponent<tk2dTextMesh>().color = wrongColor;
         }
 
-        if ((int)Enum.Parse(typeof(SaveState.Select), states[1]) == 0)
+        if ((SaveState.Select)Enum.Parse(typeof(SaveState.Select), states[1]) == SaveState.Select.Yes)
         {
           an[i].transform.GetComponent<tk2dSlicedSprite>().color = buttonDownColor;
         }
@@ -262,16 +261,14 @@ public class Exam : MonoBehaviour
 
     currentDown = contentTop - questionHeight - space;
     //记录当前题干的底部
-    float picHeight;
-    picHeight = loadPic(currentDown);
+    float picHeight = loadPic(currentDown);
     if (picHeight != 0)
     {
       currentDown = currentDown - picHeight - space;
     }
 
-    float videoHeight;
     //加载视频
-    videoHeight = loadVideo(currentDown);
+    float videoHeight = loadVideo(currentDown);
     if (videoHeight != 0)
     {
       currentDown = currentDown - videoHeight - space;
@@ -490,7 +487,7 @@ public class Exam : MonoBehaviour
         logo_left_image.GetComponent<SpriteRenderer>().sprite = null;
       }
       //显示原生广告
-      native.GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(640, nb.image.texture.height * nb.scaleImage * 0.95f + 60.000004f + 5);
+      native.GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(640, nb.image.texture.height * nb.scaleImage * 0.95f + 60f + 5);
       imagee.transform.localPosition = new Vector3(0, -nb.image.texture.height * nb.scaleImage / 200 * 0.95f - 0.6f, 0);
       native.transform.FindChild("mask").GetComponent<tk2dSlicedSprite>().dimensions = native.GetComponent<tk2dSlicedSprite>().dimensions;
       if (type == 3 || type == 11)

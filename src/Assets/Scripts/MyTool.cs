@@ -18,7 +18,7 @@ public class MyTool {
 	public static string getJsonStringFromXml(string xml)
 	{
 
-		string str = string.Empty; ;
+		string str = string.Empty;
 		XmlDocument xd = new XmlDocument();
 		xd.XmlResolver = null;
 

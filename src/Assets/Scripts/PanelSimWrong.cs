@@ -95,9 +95,9 @@ public class PanelSimWrong : MonoBehaviour {
 		int a=0;
 
 		
-		scrollHMiddle.SendMessage("setInfo",new object[3]{11,kemu,list.Count});
-		scrollHLeft.SendMessage("setInfo",new object[3]{11,kemu,list.Count});
-		scrollHRight.SendMessage("setInfo",new object[3]{11,kemu,list.Count});
+		scrollHMiddle.SendMessage("setInfo",new object[]{11,kemu,list.Count});
+		scrollHLeft.SendMessage("setInfo",new object[]{11,kemu,list.Count});
+		scrollHRight.SendMessage("setInfo",new object[]{11,kemu,list.Count});
 		
 		panel_list.GetComponent<PanelList>().init(list.Count, 11, kemu,1);
 		scrollW.GetComponent<PageView>().maxPage=list.Count;
@@ -502,7 +502,7 @@ public class PanelSimWrong : MonoBehaviour {
 		Vector3 tagScreen=Camera.main.WorldToScreenPoint(banner.transform.position);
 		Vector3 finalPos=Camera.main.ScreenToWorldPoint(new Vector3(0,(int)tagScreen.y-bannerHeight,0));
 		float finalPosy = transform.InverseTransformPoint(finalPos).y;
-		banner.GetComponent<tk2dSlicedSprite>().dimensions=new Vector2(640,(banner.transform.localPosition.y-finalPosy)*100);;
+		banner.GetComponent<tk2dSlicedSprite>().dimensions=new Vector2(640,(banner.transform.localPosition.y-finalPosy)*100);
 		scrollW.transform.localPosition=new Vector3(0,-(banner.transform.localPosition.y-finalPosy)+0.74f,0);
 		scrollHLeft.SendMessage("RefleshLayout",finalPosy);
 		scrollHRight.SendMessage("RefleshLayout",finalPosy);
@@ -514,7 +514,7 @@ public class PanelSimWrong : MonoBehaviour {
 		Vector3 tagScreen=Camera.main.WorldToScreenPoint(banner.transform.position);
 		Vector3 finalPos=Camera.main.ScreenToWorldPoint(new Vector3(0,(int)tagScreen.y-bannerHeight,0));
 		float finalPosy = transform.InverseTransformPoint(finalPos).y;
-		banner.GetComponent<tk2dSlicedSprite>().dimensions=new Vector2(640,(banner.transform.localPosition.y-finalPosy)*100);;
+		banner.GetComponent<tk2dSlicedSprite>().dimensions=new Vector2(640,(banner.transform.localPosition.y-finalPosy)*100);
 		scrollW.transform.localPosition=new Vector3(0,-(banner.transform.localPosition.y-finalPosy)+0.74f,0);
 		scrollHLeft.SendMessage("setBanner",finalPosy);
 		scrollHRight.SendMessage("setBanner",finalPosy);

@@ -296,8 +296,6 @@ public class PanelSimulation : MonoBehaviour
 			panelCommitAuto.SetActive (true);
 			LockScreen.getInstance ().lockAll ();
 			
-
-			isPause=true;
 			
 			panelCommitAutoBG.transform.position=new Vector3(0,-4.8f*UIadaptation.getXY().y,-4);
 

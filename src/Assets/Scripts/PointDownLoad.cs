@@ -22,12 +22,6 @@ public class PointDownLoad : MonoBehaviour
     private Thread t;
     private HttpWebRequest request;
 
-    static RemoteCertificateValidationCallback mi;
-
-    public PointDownLoad()
-    {
-    }
-
     public PointDownLoad OnComplete(doneDelegate action)
     {
         onDone = action;

@@ -43,7 +43,7 @@ public class PanelInfo : MonoBehaviour {
 	// 界面适配
 	private void UIAdjustment(){
 		if (UIadaptation.getXY().x <= UIadaptation.getXY().y) {
-			gameObject.transform.localScale = new Vector3(UIadaptation.getOnly(),UIadaptation.getOnly(),1);;
+			gameObject.transform.localScale = new Vector3(UIadaptation.getOnly(),UIadaptation.getOnly(),1);
 		}
 	}
 
