@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 
 // The main page and its panels as the scene and the prefabs hold them: only the objects, fields and child paths
-// that the jobs look up. Buttons that the scene wires to a method send it, as a tap on them does.
+// that the scripts look up. Buttons that the scene wires to a method send it, as a tap on them does.
 public static class Screens
 {
 	static T Add<T>(GameObject root, string path) where T : Component

@@ -79,17 +79,17 @@ public class NativeAd : MonoBehaviour {
 		try{				
 			JsonNode_Object ja = (JsonNode_Object)MyJson.MyJson.Parse(json);
 			if(ja.ContainsKey(adtype)){
-			   	IList<IJsonNode> item = ja[adtype].AsList();
+			   	IList<IJsonNode> items = ja[adtype].AsList();
 				if(saveJson.Equals(string.Empty)){
-					saveJson = item.ToString();
+					saveJson = items.ToString();
 				}else{
-					if(saveJson.Equals(item.ToString()))return;							
+					if(saveJson.Equals(items.ToString()))return;							
 					refleshJson();
-					saveJson = item.ToString();
+					saveJson = items.ToString();
 				}
-				maxtIndex = item.Count-1;
-				for (int i = 0; i <=item.Count-1; i++) {
-					IDictionary<string,IJsonNode> dic = item[i].asDict();
+				maxtIndex = items.Count-1;
+				for (int i = 0; i <=items.Count-1; i++) {
+					IDictionary<string,IJsonNode> dic = items[i].asDict();
 					NativeInfoBlock nativeInfoBlock = new NativeInfoBlock();										
 					nativeInfoBlock.imageUrl = dic["imageUrl"].ToString();															
 					nativeInfoBlock.iconUrl = dic["iconUrl"].ToString();
@@ -100,8 +100,8 @@ public class NativeAd : MonoBehaviour {
 					dic.Clear();
 					dic = null;
 				}	
-				item.Clear();
-				item = null;
+				items.Clear();
+				items = null;
 				if(list.Count==1){
 					refleshTime = 30f;
 				}else{

@@ -68,22 +68,22 @@ public class NativeAdExam : MonoBehaviour {
 		try{				
 			JsonNode_Object ja = (JsonNode_Object)MyJson.MyJson.Parse(json);
 			if(ja.ContainsKey(adtype)){
-			   	IList<IJsonNode> item = ja[adtype].AsList();
+			   	IList<IJsonNode> items = ja[adtype].AsList();
 				if(saveJson.Equals(string.Empty)){
-					saveJson = item.ToString();
+					saveJson = items.ToString();
 					Debug.Log(adtype+" new native json");
 				}else{
-					if(saveJson.Equals(item.ToString())){
+					if(saveJson.Equals(items.ToString())){
 						Debug.Log(adtype+" same native json");
 						return;					
 					}
 					Debug.Log(adtype+" diff native json");
 					refleshJson();
-					saveJson = item.ToString();
+					saveJson = items.ToString();
 				}
-				maxtIndex = item.Count-1;				
-				for (int i = 0; i <=item.Count-1; i++) {
-					IDictionary<string,IJsonNode> dic = item[i].asDict();
+				maxtIndex = items.Count-1;				
+				for (int i = 0; i <=items.Count-1; i++) {
+					IDictionary<string,IJsonNode> dic = items[i].asDict();
 					NativeInfoBlock nativeInfoBlock = new NativeInfoBlock();										
 					nativeInfoBlock.imageUrl = dic["imageUrl"].ToString();															
 					nativeInfoBlock.iconUrl = dic["iconUrl"].ToString();
@@ -96,8 +96,8 @@ public class NativeAdExam : MonoBehaviour {
 					dic.Clear();
 					dic = null;
 				}	
-				item.Clear();
-				item = null;
+				items.Clear();
+				items = null;
 			}
 		}catch{refleshJson();}
 	}

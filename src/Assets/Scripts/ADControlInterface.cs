@@ -29,8 +29,8 @@ public class ADControlInterface : MonoBehaviour {
 		content.SetActive (false);
 		title.GetComponent<tk2dCameraAnchor> ().ForceUpdateTransform ();
 		
-		Vector3 positionscene2 = Camera.main.WorldToScreenPoint (splashP1.transform.position);
-		ADControl.getInstance ().SetSplashTop ((int)positionscene2.y);
+		Vector3 splashPosition = Camera.main.WorldToScreenPoint (splashP1.transform.position);
+		ADControl.getInstance ().SetSplashTop ((int)splashPosition.y);
 
 		ADControl.getInstance ().init (gameObject);
 

@@ -189,12 +189,12 @@ public class PageMain4 : MonoBehaviour {
 
 
 		//html按钮
-		foreach(GameObject G in htmlButtons){
-			G.GetComponent<tk2dButton>().ButtonPressedEvent +=onButton;
+		foreach(GameObject button in htmlButtons){
+			button.GetComponent<tk2dButton>().ButtonPressedEvent +=onButton;
 		}
 		//video按钮
-		foreach(GameObject G in videoButtons){
-			G.GetComponent<tk2dUIItem>().OnClickUIItem += onVideo;
+		foreach(GameObject button in videoButtons){
+			button.GetComponent<tk2dUIItem>().OnClickUIItem += onVideo;
 		}
 
 

@@ -1548,27 +1548,27 @@ public class PanelExam : MonoBehaviour
 
 		public void onChangeBannerHeight (int bannerHeight)
 		{
-				Vector3 bannerPos = Camera.main.WorldToScreenPoint (banner.transform.position);
-				Vector3 bannerNewPos = Camera.main.ScreenToWorldPoint (new Vector3 (0, (int)bannerPos.y - bannerHeight, 0));
-				float transPosN = transform.InverseTransformPoint (bannerNewPos).y;
-				banner.GetComponent<tk2dSlicedSprite> ().dimensions = new Vector2 (640, (banner.transform.localPosition.y - transPosN) * 100);
-				scrollW.transform.localPosition = new Vector3 (0, -(banner.transform.localPosition.y - transPosN) + 0.74f, 0);
-				scrollHLeft.SendMessage ("RefleshLayout", transPosN);
-				scrollHRight.SendMessage ("RefleshLayout", transPosN);
-				scrollHMiddle.SendMessage ("RefleshLayout", transPosN);
+				Vector3 bannerScreen = Camera.main.WorldToScreenPoint (banner.transform.position);
+				Vector3 bannerBottom = Camera.main.ScreenToWorldPoint (new Vector3 (0, (int)bannerScreen.y - bannerHeight, 0));
+				float bottomY = transform.InverseTransformPoint (bannerBottom).y;
+				banner.GetComponent<tk2dSlicedSprite> ().dimensions = new Vector2 (640, (banner.transform.localPosition.y - bottomY) * 100);
+				scrollW.transform.localPosition = new Vector3 (0, -(banner.transform.localPosition.y - bottomY) + 0.74f, 0);
+				scrollHLeft.SendMessage ("RefleshLayout", bottomY);
+				scrollHRight.SendMessage ("RefleshLayout", bottomY);
+				scrollHMiddle.SendMessage ("RefleshLayout", bottomY);
 		}
 
 		public void setBanner ()
 		{
 				int bannerHeight = ADControl.getInstance ().BannerHeight;
-				Vector3 bannerPos = Camera.main.WorldToScreenPoint (banner.transform.position);
-				Vector3 bannerNewPos = Camera.main.ScreenToWorldPoint (new Vector3 (0, (int)bannerPos.y - bannerHeight, 0));
-				float transPosN = transform.InverseTransformPoint (bannerNewPos).y;
-				banner.GetComponent<tk2dSlicedSprite> ().dimensions = new Vector2 (640, (banner.transform.localPosition.y - transPosN) * 100);
-				scrollW.transform.localPosition = new Vector3 (0, -(banner.transform.localPosition.y - transPosN) + 0.74f, 0);
-				scrollHLeft.SendMessage ("setBanner", transPosN);
-				scrollHRight.SendMessage ("setBanner", transPosN);
-				scrollHMiddle.SendMessage ("setBanner", transPosN);
+				Vector3 bannerScreen = Camera.main.WorldToScreenPoint (banner.transform.position);
+				Vector3 bannerBottom = Camera.main.ScreenToWorldPoint (new Vector3 (0, (int)bannerScreen.y - bannerHeight, 0));
+				float bottomY = transform.InverseTransformPoint (bannerBottom).y;
+				banner.GetComponent<tk2dSlicedSprite> ().dimensions = new Vector2 (640, (banner.transform.localPosition.y - bottomY) * 100);
+				scrollW.transform.localPosition = new Vector3 (0, -(banner.transform.localPosition.y - bottomY) + 0.74f, 0);
+				scrollHLeft.SendMessage ("setBanner", bottomY);
+				scrollHRight.SendMessage ("setBanner", bottomY);
+				scrollHMiddle.SendMessage ("setBanner", bottomY);
 
 
 				ADControl.getInstance ().addGameObject (gameObject);

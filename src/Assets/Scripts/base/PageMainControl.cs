@@ -255,7 +255,7 @@ public class PageMainControl : MonoBehaviour {
 
     private void onEnable() {
         for (int i = 0; i <= buttonDown.Length - 1; i++) {
-            buttonDown[i].GetComponent<tk2dButton>().ButtonPressedEvent += new tk2dButton.ButtonHandlerDelegate(onButtonDown);
+            buttonDown[i].GetComponent<tk2dButton>().ButtonPressedEvent += onButtonDown;
         }
 		Messenger.AddListener("onChangeRole", onChangeRole);    
 		Messenger.AddListener<bool>("onChangePage", onChangePage);

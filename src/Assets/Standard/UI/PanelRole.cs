@@ -118,9 +118,9 @@ public class PanelRole : MonoBehaviour
         buttonBack.GetComponent<tk2dButton>().ButtonDownEvent += onButtonBackDown;
         for (int i = 0; i <= lines.Length - 1; i++)
         {
-            lines[i].GetComponent<tk2dButton>().ButtonDownEvent += new tk2dButton.ButtonHandlerDelegate(onButtonDown);
-            lines[i].GetComponent<tk2dButton>().ButtonUpEvent += new tk2dButton.ButtonHandlerDelegate(onButtonUp);
-            lines[i].GetComponent<tk2dButton>().ButtonPressedEvent += new tk2dButton.ButtonHandlerDelegate(onButtonPress);
+            lines[i].GetComponent<tk2dButton>().ButtonDownEvent += onButtonDown;
+            lines[i].GetComponent<tk2dButton>().ButtonUpEvent += onButtonUp;
+            lines[i].GetComponent<tk2dButton>().ButtonPressedEvent += onButtonPress;
         }
 
         Messenger.AddListener("onChangeRole", onChangeRole);
@@ -131,9 +131,9 @@ public class PanelRole : MonoBehaviour
         buttonBack.GetComponent<tk2dButton>().ButtonDownEvent -= onButtonBackDown;
         for (int i = 0; i <= lines.Length - 1; i++)
         {
-            lines[i].GetComponent<tk2dButton>().ButtonDownEvent -= new tk2dButton.ButtonHandlerDelegate(onButtonDown);
-            lines[i].GetComponent<tk2dButton>().ButtonUpEvent -= new tk2dButton.ButtonHandlerDelegate(onButtonUp);
-            lines[i].GetComponent<tk2dButton>().ButtonPressedEvent -= new tk2dButton.ButtonHandlerDelegate(onButtonPress);
+            lines[i].GetComponent<tk2dButton>().ButtonDownEvent -= onButtonDown;
+            lines[i].GetComponent<tk2dButton>().ButtonUpEvent -= onButtonUp;
+            lines[i].GetComponent<tk2dButton>().ButtonPressedEvent -= onButtonPress;
         }
 
         Messenger.RemoveListener("onChangeRole", onChangeRole);

@@ -111,11 +111,11 @@ public class PanelLogin : MonoBehaviour {
 	void OnEnable(){
 	}
 	void OnDisable(){
-		foreach (GameObject i in schoolTileAll.Values) {
-			i.GetComponent<tk2dUIItem> ().OnDownUIItem -= onButtonDown;
-			i.GetComponent<tk2dUIItem> ().OnUpUIItem -= onButtonUp;
-			i.GetComponent<tk2dUIItem> ().OnClickUIItem -= onButtonPress;
-			Destroy (i);
+		foreach (GameObject tile in schoolTileAll.Values) {
+			tile.GetComponent<tk2dUIItem> ().OnDownUIItem -= onButtonDown;
+			tile.GetComponent<tk2dUIItem> ().OnUpUIItem -= onButtonUp;
+			tile.GetComponent<tk2dUIItem> ().OnClickUIItem -= onButtonPress;
+			Destroy (tile);
 		}
 		schoolTileAll.Clear ();
 		currentTileSelect.Clear ();
