@@ -107,6 +107,7 @@ public class ExamTests
 		Assert.True(sim.panelCommitAuto.activeSelf);
 
 		Tap(Button(sim, "panelCommitAuto/bg/buttonFail"));
+		Assert.Equal(sim.from, sim.maskCommitAuto.color);
 		Assert.True(sim.panelFinish.activeSelf);
 		Assert.Equal("分数:4分", sim.score.text);
 		Assert.StartsWith("用时:00分", sim.useTime.text);

@@ -202,6 +202,15 @@ public class MediaTests
 			Assert.Equal("file://" + Host.DataPath + "/data/p3/v2/v.mp4", video.LoadedFile);
 			Assert.True(video.Playing);
 			Assert.Equal("1:00", Text(player.gameObject, "controlNormal/fullTime"));
+			// Dragged back to the start, the played time reads 0:00.
+			Host.Run(2f);
+			Assert.NotEqual("0:00", Text(player.gameObject, "controlNormal/currentTime"));
+			tk2dButton handle = player.normalController.jindu.GetComponent<tk2dButton>();
+			player.SendMessage("onJinDuDown", handle);
+			Input.mousePosition = Vector3.zero;
+			Host.Step();
+			player.SendMessage("onJinDuUp", handle);
+			Assert.Equal("0:00", Text(player.gameObject, "controlNormal/currentTime"));
 
 			player.SendMessage("onFull");
 			Assert.Contains("currentActivity.FullScreen(True, player, onToggleFullScreenDone)", Host.AndroidCalls);

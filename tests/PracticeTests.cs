@@ -108,6 +108,19 @@ public class PracticeTests
 		Assert.Equal("3/100", Text(exam.buttonNum, "t"));
 		Assert.StartsWith("第3题", Text(exam.scrollHMiddle, "content/question"));
 		Assert.Equal("判断", Text(exam.scrollHMiddle, "content/typeText"));
+		// The pages turned off mid-drag no longer follow the finger.
+		PageView view = exam.scrollW.GetComponent<PageView>();
+		Input.mousePosition = new Vector3(500, 480, 0);
+		Assert.True(exam.scrollW.GetComponent<tk2dUIItem>().Press());
+		Input.mousePosition = new Vector3(440, 480, 0);
+		Host.Step();
+		view.enabled = false;
+		float x = view.content.transform.localPosition.x;
+		Input.mousePosition = new Vector3(200, 480, 0);
+		Host.Step();
+		Assert.Equal(x, view.content.transform.localPosition.x);
+		exam.scrollW.GetComponent<tk2dUIItem>().Release();
+		view.enabled = true;
 		Host.PressKey(KeyCode.Escape);
 		Host.Run(1f);
 		Assert.True(exam == null);
@@ -418,6 +431,15 @@ public class PracticeTests
 		Host.Step();
 		Input.SetTouches();
 		Assert.Equal(y + 0.6f, pic.transform.localPosition.y, 3);
+		// A new pinch of fingers set down wider apart than the last one ended zooms out as they close.
+		Input.SetTouches(new Touch { position = new Vector2(20, 480), phase = TouchPhase.Began },
+			new Touch { position = new Vector2(620, 480), phase = TouchPhase.Began });
+		Host.Step();
+		Input.SetTouches(new Touch { position = new Vector2(40, 480), deltaPosition = new Vector2(20, 0), phase = TouchPhase.Moved },
+			new Touch { position = new Vector2(600, 480), deltaPosition = new Vector2(-20, 0), phase = TouchPhase.Moved });
+		Host.Step();
+		Input.SetTouches();
+		Assert.True(pic.transform.localScale.y < 2f);
 		Scene.NoErrors();
 	}
 
@@ -464,8 +486,18 @@ public class PracticeTests
 		string image = System.IO.Path.Combine(Host.DataPath, "exam.png");
 		System.IO.File.Copy(System.IO.Path.Combine(Host.ResourcesPath, "image/sign.bytes"), image);
 		GameObject bridge = GameObject.Find("ADControlInterface");
-		string Ad(string title) => "{\"exam\":[{\"imageUrl\":\"file://" + image
-			+ "\",\"iconUrl\":\"\",\"logo_leftUrl\":\"\",\"logo_rightUrl\":\"\",\"title\":\"" + title + "\"}]}";
+		string Block(string url, string title) => "{\"imageUrl\":\"" + url
+			+ "\",\"iconUrl\":\"\",\"logo_leftUrl\":\"\",\"logo_rightUrl\":\"\",\"title\":\"" + title + "\"}";
+		string Ad(string title) => "{\"exam\":[" + Block("file://" + image, title) + "]}";
+		// The first two ads have no picture: a page past the third falls back to the third's.
+		NativeAdExam ads = exam.native.GetComponent<NativeAdExam>();
+		bridge.SendMessage("onNativeAdChange_exam", "{\"exam\":[" + Block("", "甲") + "," + Block("", "乙") + "," + Block("file://" + image, "丙") + "]}");
+		for (int i = 0; i < 3; i++)
+		{
+			ads.getImage();
+			Host.Run(0.5f);
+		}
+		Assert.Equal("丙", ads.getImage().title);
 		// The ads reload while a page's ad picture is still coming in; then a changed ad, pushed twice.
 		bridge.SendMessage("onNativeAdChange_exam", Ad("考拉驾校春季班"));
 		exam.native.GetComponent<NativeAdExam>().getImage();

@@ -123,6 +123,16 @@ public class SelectTests
 		Assert.Equal("上海", Text(select, "contentUp/city"));
 		Assert.Equal("上海", PlayerPrefs.GetString("location1", ""));
 		Assert.Equal("北京", PlayerPrefs.GetString("location2", ""));
+
+		// A second back while the picker slides away changes nothing.
+		select.SendMessage("onButtonLocation");
+		Host.Run(1f);
+		Host.PressKey(KeyCode.Escape);
+		Host.Step();
+		Host.PressKey(KeyCode.Escape);
+		Host.Run(1f);
+		Assert.Same(select, keyMonitor.getInstance().CurrentReceiver);
+		Assert.Equal("上海", Text(select, "contentUp/city"));
 		Scene.NoErrors();
 	}
 
@@ -186,6 +196,12 @@ public class SelectTests
 		// The same ad pushed again keeps the card as it is.
 		Bridge.SendMessage("onNativeAdChange_select", Ad("考拉驾校报名立减200元"));
 		Assert.Equal("考拉驾校报名立减200元", Text(select, "native/title"));
+		// A changed ad lets the shown picture go.
+		Sprite shown = select.Child("native/image").GetComponent<SpriteRenderer>().sprite;
+		Texture2D picture = shown.texture;
+		Bridge.SendMessage("onNativeAdChange_select", Ad("考拉驾校秋季班"));
+		Host.Step();
+		Assert.True(shown == null && picture == null);
 		Scene.NoErrors();
 	}
 

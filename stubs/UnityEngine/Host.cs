@@ -34,8 +34,8 @@ namespace UnityEngine
 		// Starts the engine afresh: no objects, a fresh data folder (or the one given), PlayerPrefs read from it.
 		public static void Reset(string dataPath = null)
 		{
-			foreach (GameObject go in objects.ToList()) Kill(go);
-			objects.Clear();
+			// An object made while others are torn down (a manager looked up in OnDisable) goes too.
+			while (objects.Count > 0) foreach (GameObject go in objects.ToList()) Kill(go);
 			doomed.Clear();
 			scenes.Clear();
 			lock (mainThread) mainThread.Clear();
@@ -243,6 +243,7 @@ namespace UnityEngine
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
 			}
+			else o.destroyed = true;
 		}
 
 		internal static bool Guard(string where, Action action)

@@ -450,7 +450,7 @@ public class MyVideo : MonoBehaviour
 	private void updateTime(int seek)
 	{		
 		currentSeek = (seek/1000);
-		if(currentSeek>=1)
+		if(currentSeek>=0)
 		{
 			if(currentSeek<=59)
 			{

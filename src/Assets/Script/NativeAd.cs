@@ -363,6 +363,9 @@ public class NativeAd : MonoBehaviour {
 		
 		if(list.Count>0){
 			for(int i=1;i<=list.Count;i++){
+				foreach(Sprite s in new Sprite[]{list[i-1].image,list[i-1].logo_left,list[i-1].logo_right}){
+					if(s!=null){Destroy(s.texture);Destroy(s);}
+				}
 				list[i-1].icon = null;
 				list[i-1].image = null;
 				list[i-1].logo_left= null;

@@ -145,9 +145,9 @@ public class NativeAdExam : MonoBehaviour {
 					StartCoroutine(onGetLogoLeft(currentIndex));
 				}			
 				for(int i=showIndex; i<=maxtIndex; i++){
-					if(i!=currentIndex&&list[showIndex].image!=null){
-						int resultIndex = showIndex;
-						showIndex++;
+					if(i!=currentIndex&&list[i].image!=null){
+						int resultIndex = i;
+						showIndex = i+1;
 						if(showIndex>=maxtIndex+1){
 							showIndex = 0;
 						}									

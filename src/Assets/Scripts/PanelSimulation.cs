@@ -1180,7 +1180,7 @@ public class PanelSimulation : MonoBehaviour
 			uitiem.GetComponent<tk2dSlicedSprite>().color=Color.white;
 			colorTime=0;
 			
-			maskCommit.color=to;
+			maskCommitAuto.color=to;
 			
 			CancelInvoke("runTimer");
 			
@@ -1192,7 +1192,7 @@ public class PanelSimulation : MonoBehaviour
 			}).OnUpdate(delegate() {
 				
 				colorTime += Time.deltaTime;
-				maskCommit.color = Color.Lerp (to,from, colorTime / 0.2f);
+				maskCommitAuto.color = Color.Lerp (to,from, colorTime / 0.2f);
 				
 			});
 			

@@ -38,12 +38,14 @@ public class WebService : MonoBehaviour {
 		while (!www.isDone) {
 			yield return www;
 		}
+		if (www.error != null) yield break;
 		
 		Debug.Log(www.text);
 		
 		DataSet ds = ConvertXMLToDataSet(www.text);
 		
 		Debug.Log(ds.Tables.Count);
+		if (ds.Tables.Count == 0) yield break;
 		
 		DataTable dt = ds.Tables[0];
 		

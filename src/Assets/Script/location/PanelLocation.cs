@@ -253,6 +253,7 @@ public class PanelLocation : MonoBehaviour {
 	}
 
 	void onBack () {
+		if (list == null) return;
 		ADControl.getInstance().removeGameObjectLocation (gameObject);
 		caller.SendMessage ("onLocationBack", selectCity);
 

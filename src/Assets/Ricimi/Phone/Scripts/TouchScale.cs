@@ -109,6 +109,10 @@ public class TouchScale : MonoBehaviour
         }
         else if (Input.touchCount > 1)
         {
+			if(Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(1).phase == TouchPhase.Began)
+			{
+				lastDist = Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
+			}
 			if(Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved)
 			{
 				isMove = true;

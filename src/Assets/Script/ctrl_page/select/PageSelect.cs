@@ -384,6 +384,10 @@ public class PageSelect : MonoBehaviour {
 			Application.LoadLevel ("pageMain");
 		} else {
 			if (UserData.getInstance().LicenseTypes == licenseType) {
+				if(db!=null){
+					db.CloseSqlConnection();
+					db=null;
+				}
 				native.GetComponent<NativeAd>().destroy();
 				caller.SendMessage("onRight");
 				LockScreen.getInstance().lockAll();

@@ -34,6 +34,8 @@ public class PageView : MonoBehaviour
     void OnDisable() {
         backgroundUIItem.OnDown -= BackgroundButtonDown;
         backgroundUIItem.OnRelease -= BackgroundButtonRelease;
+        tk2dUIManager.Instance.OnInputUpdate -= BackgroundOverUpdate;
+        tk2dUIManager.Instance.OnInputUpdate -= onMouseMove;
     }
 
     public void onReflesh()
